@@ -107,7 +107,7 @@ public class CylelinAnalytics : MonoBehaviour
 
     public static void ResetPlaytime()
     {
-        SaveGame.SetInt("playtime", 0, true);
+        SaveGame.SetInt("playtimeSeconds", 0, true);
         playtimeSeconds = 0;
         startPlayTime = Time.time;
     }

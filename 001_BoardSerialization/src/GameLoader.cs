@@ -101,6 +101,8 @@ public class GameLoader : MonoBehaviour
 		GlobalObjectVariables.StaticReset();
 		HexGrid.StaticReset();
 		WorldInteraction.StaticReset();
+		GamePiece.StaticReset();
+		MetaArrow.StaticReset();
 
 
 		UI_InventoryDisplay.StaticReset();
@@ -163,6 +165,7 @@ public class GameLoader : MonoBehaviour
 		if (!Application.isEditor)
 		{
 			CylelinAnalytics.Enable();
+			CylelinAnalytics.InitFirebaseAnalytics();
 		}
 		else
 		{

@@ -49,8 +49,39 @@ public class GamePiece_Egg : GamePiece
     {
     }
 
+    /// <summary>
+    /// Hatches: draws one reward by spawnChance and puts it in the egg's cell in place of the egg.
+    /// Flower3..Flower6 are the plant prefabs of that size, so Flower3 is mPlantPrefabs[2].
+    /// </summary>
     void DoEggCrack_Finish()
     {
+        float total = 0;
+        foreach (RewardPossibility r in rewardPossibilities)
+        {
+            total += r.spawnChance;
+        }
+        float pick = Random.Range(0f, total);
+        RewardPossibility reward = rewardPossibilities[rewardPossibilities.Length - 1];
+        foreach (RewardPossibility r in rewardPossibilities)
+        {
+            if (pick < r.spawnChance)
+            {
+                reward = r;
+                break;
+            }
+            pick -= r.spawnChance;
+        }
+
+        HexGrid grid = myGrid;
+        bool stacked = CompareTag(TAG_STACKED);
+        grid.DestroyGridObject(gameObject);
+        if (reward.type == RewardType.ExtraTurns)
+        {
+            BoardHandler.Instance().AddBonusTurns(1, transform.position);
+            return;
+        }
+        GamePiece prefab = reward.type == RewardType.ItemDefinition ? reward.itemDefinition.spawnPrefab : BoardHandler.Instance().gameDef.mPlantPrefabs[(int)reward.type + 2];
+        grid.SpawnGamePiece(gridLocation, prefab, stacked);
     }
 
     public override void TurnEnded(HexGrid ownerGrid)

@@ -74,11 +74,11 @@ public class GamePiece_EndlessSeeds : GamePiece
             List<GamePiece> graftedChildren = new List<GamePiece>();
             // Detached first so the child loop cannot move this piece under itself.
             this.transform.parent = null; // we might steal our own first child!
-            // Children are taken from index 0 while they move away, so the count shrinks and some
-            // children get skipped; a child without a GamePiece throws.
-            for (int i = 0; i < parent.transform.childCount; i++)
+            // Every child moves, always taken from index 0 as the count shrinks; a child without a
+            // GamePiece throws.
+            while (parent.transform.childCount > 0)
             {
-                GamePiece child = parent.transform.GetChild(i).GetComponent<GamePiece>();
+                GamePiece child = parent.transform.GetChild(0).GetComponent<GamePiece>();
                 child.transform.SetParent(this.transform);
             }
             // Ends up between the Dirt tile and its former children, tagged as the stacked piece.

@@ -128,6 +128,15 @@ public class GardenGame : MonoBehaviour {
 
 	public void SetEnergy(int energy, bool updateThoughtBubble = true, bool saveEnergy = true)
     {
+    fenEnergy = energy;
+    if (saveEnergy)
+    {
+      SaveGame.SetInt("fenEnergy", fenEnergy);
+    }
+    if (updateThoughtBubble && ThoughtBubble.Instance())
+    {
+      ThoughtBubble.Instance().UpdateText(fenEnergy.ToString());
+    }
     }		
 
 	public int GetEnergy()

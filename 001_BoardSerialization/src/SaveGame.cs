@@ -120,9 +120,8 @@ public class SaveGame : MonoBehaviour
 		if (intValues.TryGetValue(key, out value)) {
 			retValue = value;
 		}
-		// A missing key leaves value 0, which passes this test, so it returns true with 0; only a
-		// stored -99999 returns false.
-		if (value != -99999) {
+		// A missing key or a stored -99999 returns false.
+		if (intValues.ContainsKey(key) && value != -99999) {
 			retValue = value;
 			return true;
 		}
@@ -172,7 +171,7 @@ public class SaveGame : MonoBehaviour
 
             // Assigned after any Reset, so a mismatched save still restores its board record.
             currentGameRecord = saveData.boardState;
-            Debug.Log("Successfully loaded. Save game entries: " + intValues.Count + stringValues.Count);
+            Debug.Log("Successfully loaded. Save game entries: " + (intValues.Count + stringValues.Count));
         }
         else
         {

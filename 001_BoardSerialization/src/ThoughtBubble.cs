@@ -48,7 +48,7 @@ public class ThoughtBubble : MonoBehaviour {
 		}
 
 		if (lastCinematicMode != CinematicMode.IsActiveBubbleHidden) {
-			lastCinematicMode = CinematicMode.IsActive;
+			lastCinematicMode = CinematicMode.IsActiveBubbleHidden;
 			SetVisible(!lastCinematicMode);
 		}
 	}

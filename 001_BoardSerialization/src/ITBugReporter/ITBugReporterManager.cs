@@ -281,7 +281,7 @@ namespace ITBugReporter
 
 			SRDebugger.IReadOnlyList<ConsoleEntry> logEntries = SRDebugger.Internal.Service.Console.Entries;
 
-			for (int i = 0; i < logEntries.Count; i++)
+			for (int i = maxEntries > 0 ? Math.Max(0, logEntries.Count - maxEntries) : 0; i < logEntries.Count; i++)
 			{
 				// NOTE: Stack trace is always included since ConsoleEntry doesn't have isDebugBuild option available
 				stringBuilder.AppendLine(logEntries[i].Message + "\n" + logEntries[i].StackTrace);
@@ -318,7 +318,7 @@ namespace ITBugReporter
 		private string GetBuildInfo()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			
+			stringBuilder.AppendLine(GameVersion.GetVersionString());
 			return stringBuilder.ToString();
 		}
 	}
