@@ -199,7 +199,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
     /// </summary>
     public void GeneratePattern()
     {
-        int lastGenerated = SaveGame.GetInt("DailyMosaicLastGenerated");
+        int lastGenerated = SaveGame.GetInt("DailyMosaicLastGenerated", 0);
 
         if (!TestMode)
         {
