@@ -1,0 +1,7 @@
+/// <summary>
+/// One entry of a save-file listing.
+/// </summary>
+public class SaveFileInfo
+{
+    public string filename;
+}
