@@ -8,7 +8,7 @@ using UnityEngine;
 [System.Serializable]
 public class RewardPossibility
 {
-    public RewardType type;
+    public GamePiece_Egg.RewardType type;
     public GamePieceDefinition itemDefinition;
     public int frequencyWeight = 1;
 }

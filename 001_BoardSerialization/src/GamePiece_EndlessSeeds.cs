@@ -13,8 +13,7 @@ public class GamePiece_EndlessSeeds : GamePiece
         }
         if (type == GameplayEventType.PlayerActionExecuted)
         {
-            // Reads the base piece at this cell; the plant underneath grows after every player
-            // action.
+            // Reads the top piece at this cell; a plant there grows after every player action.
             GamePiece piece = ownerGrid.GetGamePieceAt(this.gridLocation);
             if (piece.IsPlant())
             {

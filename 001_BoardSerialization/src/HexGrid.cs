@@ -49,7 +49,7 @@ public class HexGrid : MonoBehaviour {
         }
         return null;
     }
-    public GameObject GetObjectAt(GridCoordAxial gridPos, bool getStackedObject)
+    public GameObject GetObjectAt(GridCoordAxial gridPos, bool getStackedObject = true)
     {
         GameObject retVal;
         if (gridLookup.TryGetValue(gridPos, out retVal))
@@ -89,7 +89,7 @@ public class HexGrid : MonoBehaviour {
         return iter;
     }
     //Gets a game piece component, or null if there isn't one. Built on top of GetObjectAt.
-    public GamePiece GetGamePieceAt(GridCoordAxial gridPos, bool getStacked)
+    public GamePiece GetGamePieceAt(GridCoordAxial gridPos, bool getStacked = true)
     {
         GameObject obj = GetObjectAt(gridPos, getStacked);
         return obj ? obj.GetComponent<GamePiece>() : null;
