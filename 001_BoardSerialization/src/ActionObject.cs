@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 [Serializable]
 public class ActionObject
 {
-	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, SendMessage, CameraOverride }
+	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, SendMessage, CameraOverride, Destroy }
 
 	public Kind kind;
 	public Object target;
@@ -82,6 +82,14 @@ public class ActionObject
 					go.SendMessage(text);
 				else
 					go.SendMessage(text, argument);
+				break;
+			case Kind.Destroy:
+				// A piece leaves its grid (a creature digging or flying away); anything else is destroyed.
+				GamePiece piece = go.GetComponent<GamePiece>();
+				if (piece && piece.myGrid)
+					piece.myGrid.DestroyGridObject(go);
+				else
+					Object.Destroy(go);
 				break;
 			case Kind.CameraOverride:
 				// Waits for the end, or only for the blend-out to start when the parms say so.

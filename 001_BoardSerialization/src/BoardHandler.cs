@@ -91,6 +91,7 @@ public class BoardHandler : MonoBehaviour
         WorldInteraction.Instance().SetCurrentGrid(grid);
         game.OnGameStateChange += OnGameStateChanged;
         highScore = SaveGame.GetInt(HIGH_SCORE_KEY, 0);
+        CylelinAnalytics.InitCumulativeStats();
 
         if (resumeRecord != null)
         {
@@ -101,7 +102,7 @@ public class BoardHandler : MonoBehaviour
             roundData.gameRecordCurrentIndex = resumeRecord.m_Events.Count - 1;
             game.SetGameState(GameState.Playing);
             UIManager.Instance().screen_playing.InitializePlayScreen();
-            StartRoundStats();
+            CylelinAnalytics.StartRound();
         }
         else
         {
@@ -169,12 +170,6 @@ public class BoardHandler : MonoBehaviour
         SaveGame.currentGameRecord = roundData.gameRecord;
         committedState = roundData.gameRecord.m_CurrentState;
         stateDirty = true;
-        StartRoundStats();
-    }
-
-    void StartRoundStats()
-    {
-        CylelinAnalytics.InitCumulativeStats();
         CylelinAnalytics.StartRound();
     }
 

@@ -252,6 +252,7 @@ public class CinematicCamera : MonoBehaviour
 		if (m_Enabled)
 		{
 			MetaWorldCamera.Instance().gameObject.SetActive(true);
+			Instance().m_Camera.transform.SetParent(MetaWorldCamera.Instance().transform, true);
 			Destroy(Instance().gameObject);
 		}
 		else

@@ -30,7 +30,7 @@ public class PointOfInterest_GameBoard : PointOfInterest
 	{
 		hasFocus = true;
 		base.OnGainedFocus();
-		playButton.GetComponentInChildren<UnityEngine.UI.Button>().Select();
+		playButton.GetComponentInChildren<UnityEngine.UI.Button>(true).Select();
 
 		gameGuideCreature.OnGainedFocus();
 	}

@@ -64,12 +64,27 @@ public class WorldInteraction : MonoBehaviour
     void Awake()
     {
         instance = this;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     void OnDestroy()
     {
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
         if (instance == this)
             instance = null;
+    }
+
+    // A loaded scene's grid (the world grid) is initialised and becomes the current grid.
+    void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+    {
+        foreach (HexGrid grid in FindObjectsOfType<HexGrid>())
+        {
+            if (grid.gameObject.scene == scene)
+            {
+                grid.GridInitialize();
+                SetCurrentGrid(grid);
+            }
+        }
     }
 
     public void SetCurrentGrid(HexGrid grid)

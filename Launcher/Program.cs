@@ -1,0 +1,83 @@
+// The start program: does the Unity player's part for the game on the engine stand-in. It registers the
+// content, loads "Entry" (GameLoader boots the game), runs frames in real time and reads one command a line
+// from the command file or standard input (read on a background thread, so frames keep running), standing in
+// for keyboard, mouse and screen. The game's Debug log lines are printed as they happen. It ends on `quit`,
+// on Application.Quit (the game's exit buttons), or a second after the last command.
+//
+//   dotnet run --project Launcher -- [--fast] [commandFile]      (--fast: simulated time, no waiting)
+//   GARDEN_DATA_PATH   folder of the save, options, tracker and analytics files (default ~/.garden-data);
+//                      two runs with the same folder continue the same save
+//   GARDEN_DEBUG_BUILD=1   a debug build (cheat keys, debug buttons)
+//
+// Commands (`help` prints them):
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+namespace Launcher
+{
+	public static class Program
+	{
+		public const string Help =
+@"key <combo>           press keys for a frame: key Escape, key LeftShift+1, key LeftShift+LeftAlt+2 (KeyCode names)
+click <name>          click the active object of that name: a UI button (when interactable), or a world
+                      object (mouse on it: OnMouseDown/OnMouseUp, as when the mouse ray hits its collider)
+gui <text>            click the OnGUI button with that text
+drag <cell> <cell>    mouse down on a board cell, move to the other, release (the same cell twice: a touch);
+                      a cell is q,r or the name or type of its top piece (RollingStone, Dirt, Plant1...)
+drop [display] <slot> <target>   drag the inventory item in that slot of a visible inventory display onto a
+                      board cell, a world object or a UI object that takes drops (by name)
+wait <seconds>        run frames
+show                  the screen: game state, active UI with texts, world objects, OnGUI lines, the board
+quit                  Application.Quit (the game has saved as it goes)
+help                  this list; lines starting with # are comments";
+
+		public static int Main(string[] args)
+		{
+			bool fast = args.Contains("--fast");
+			string file = args.FirstOrDefault(a => a != "--fast");
+			if (file != null && !File.Exists(file))
+			{
+				Console.WriteLine("no command file " + file);
+				return 1;
+			}
+			bool echo = file != null || Console.IsInputRedirected;
+			Console.WriteLine("data path: " + Engine.DataPath + (Engine.DebugBuild ? " (debug build)" : ""));
+			var lines = new BlockingCollection<string>();
+			new Thread(() =>
+			{
+				using (TextReader r = file != null ? File.OpenText(file) : Console.In)
+					for (string l; (l = r.ReadLine()) != null;) lines.Add(l);
+				lines.CompleteAdding();
+			}) { IsBackground = true }.Start();
+
+			Player.Register();
+			var player = new Player(!fast);
+			player.Boot();
+			while (!player.Done)
+			{
+				string line;
+				if (lines.TryTake(out line))
+				{
+					if (echo && line.Trim().Length > 0 && !line.TrimStart().StartsWith("#")) Console.WriteLine("> " + line);
+					Print(player.Execute(line));
+				}
+				else if (lines.IsCompleted)
+				{
+					player.Frames(1f);
+					Print(player.Execute("quit"));
+				}
+				else player.Frame();
+			}
+			return 0;
+		}
+
+		static void Print(string s)
+		{
+			if (s.Length > 0) Console.WriteLine(s);
+		}
+	}
+}
