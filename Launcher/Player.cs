@@ -82,6 +82,8 @@ namespace Launcher
 					case "gui": Arg(a, 1); Engine.ClickGui(rest); break;
 					case "drag": Drag(Arg(a, 1), Arg(a, 2)); break;
 					case "drop": Drop(a); break;
+					case "type": Type(Arg(a, 1), string.Join(" ", a.Skip(2))); break;
+					case "set": Set(Arg(a, 1), Arg(a, 2)); break;
 					default: return "unknown command: " + a[0] + " (help lists the commands)";
 				}
 			}
@@ -167,6 +169,28 @@ namespace Launcher
 			Frame();
 			InputFeed.ReleaseMouse(0);
 			go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		}
+
+		// The keyboard typing into a field: its text changes (onValueChanged), then editing ends (onEndEdit).
+		static void Type(string name, string text)
+		{
+			InputField f = Find(name).GetComponent<InputField>();
+			if (!f) throw new ArgumentException(name + " is not an input field");
+			f.text = text;
+			f.onEndEdit.Invoke(text);
+		}
+
+		// The mouse setting a toggle, slider or dropdown: its value changes and its onValueChanged runs.
+		static void Set(string name, string value)
+		{
+			GameObject go = Find(name);
+			Toggle t = go.GetComponent<Toggle>();
+			Slider s = go.GetComponent<Slider>();
+			Dropdown d = go.GetComponent<Dropdown>();
+			if (t) t.isOn = bool.Parse(value);
+			else if (s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
+			else if (d) d.value = int.Parse(value, CultureInfo.InvariantCulture);
+			else throw new ArgumentException(name + " is not a toggle, slider or dropdown");
 		}
 
 		static HexGrid Grid()

@@ -30,6 +30,8 @@ drag <cell> <cell>    mouse down on a board cell, move to the other, release (th
                       a cell is q,r or the name or type of its top piece (RollingStone, Dirt, Plant1...)
 drop [display] <slot> <target>   drag the inventory item in that slot of a visible inventory display onto a
                       board cell, a world object or a UI object that takes drops (by name)
+type <name> <text>    type text into the input field of that name (as the keyboard does, then leave it)
+set <name> <value>    set the toggle (true/false), slider (number) or dropdown (option index) of that name
 wait <seconds>        run frames
 show                  the screen: game state, active UI with texts, world objects, OnGUI lines, the board
 quit                  Application.Quit (the game has saved as it goes)

@@ -96,8 +96,16 @@ namespace Launcher
 			monoliths[0].combinedPrefab = monoliths[1].pieceDefinition;
 			monoliths[1].combinedPrefab = monoliths[2].pieceDefinition;
 			Piece<GamePiece>("RabbitHole", PieceType.RabbitHole);
-			Piece<Rabbit>("Rabbit", PieceType.Unspecified);
-			Piece<GamePiece_Armadillo>("Armadillo", PieceType.Unspecified);
+			// The creatures are griefers: a griefer pair meeting, a beam or a rabbit digging away takes them off the board.
+			var leave = new ActionObject { kind = ActionObject.Kind.Destroy };
+			foreach (string n in new[] { "Rabbit", "Armadillo" })
+			{
+				GamePiece c = n == "Rabbit" ? Piece<Rabbit>(n, PieceType.Griefer) : Piece<GamePiece_Armadillo>(n, PieceType.Griefer);
+				c.pieceDefinition.eventActions = new[] {
+					new GameplayEventActionLink { eventType = GameplayEventType.grieferCollide, actionList = Build.List("Collide", new ActionObject { kind = ActionObject.Kind.Wait, seconds = 0.5f }, leave) },
+					new GameplayEventActionLink { eventType = GameplayEventType.FlyAway, actionList = Build.List("FlyAway", leave) },
+					new GameplayEventActionLink { eventType = GameplayEventType.CustomEventName, customEventName = "DigAway", actionList = Build.List("DigAway", leave) } };
+			}
 			Piece<GamePiece_Egg>("Egg", PieceType.Unspecified, 0, p => p.rewardPossibilities = new[] {
 				new GamePiece_Egg.RewardPossibility { type = GamePiece_Egg.RewardType.Flower3, spawnChance = 1f },
 				new GamePiece_Egg.RewardPossibility { type = GamePiece_Egg.RewardType.ExtraTurns, spawnChance = 1f } });

@@ -50,6 +50,13 @@ namespace Launcher
 			return Engine.CreatePrefab(name, build);
 		}
 
+		public static ActionObjectList List(string name, params ActionObject[] steps)
+		{
+			var l = Asset<ActionObjectList>(name);
+			l.actions.AddRange(steps);
+			return l;
+		}
+
 		public static T Asset<T>(string name) where T : ScriptableObject
 		{
 			T a = ScriptableObject.CreateInstance<T>();

@@ -53,7 +53,7 @@ namespace Launcher
 			play.transform.localPosition = new Vector3(0f, 2f, -4f);
 			poi.playButton = play.gameObject;
 			start.pointsOfInterest.Add(poi);
-			poi.tempEndGameExecutor = Exec(Obj("Board1_Unlock_AOE", board), List("Board1Unlock",
+			poi.tempEndGameExecutor = Exec(Obj("Board1_Unlock_AOE", board), B.List("Board1Unlock",
 				new ActionObject { kind = K.Unlock, target = garden }, new ActionObject { kind = K.SetSaveInt, text = "guideCreature", value = 1 }));
 
 			// The guide creature; its bubble (which hides itself on waking) shows the energy.
@@ -67,9 +67,9 @@ namespace Launcher
 			bubble.textRenderer = energy.AddComponent<TextMesh>();
 			energy.AddComponent<MeshRenderer>();
 			bubble.textureRenderer = Obj("Picture", bubble.mainChild);
-			bubble.zoomAO = List("PatternZoom", new ActionObject { kind = K.CameraOverride,
+			bubble.zoomAO = B.List("PatternZoom", new ActionObject { kind = K.CameraOverride,
 				cameraParms = new CameraOverrideParms { overrideTime = 1.5f, blendInTime = 0.5f, blendOutTime = 0.5f, activateCinematicMode = false } });
-			ActionObjectList move = List("MoveCreature", new ActionObject { kind = K.MoveTo, targetName = "creature", destinationName = "creatureTarget", seconds = 1f });
+			ActionObjectList move = B.List("MoveCreature", new ActionObject { kind = K.MoveTo, targetName = "creature", destinationName = "creatureTarget", seconds = 1f });
 			Mover("FenSpotBoard", board, 5f, -3f, start, creature, move);
 			Mover("FenSpotGarden", park, 0f, -4f, garden, creature, move);
 
@@ -77,18 +77,18 @@ namespace Launcher
 			GameObject gazebo = Obj("Gazebo", park, 0f, 0f, 5f), model = Obj("GazeboModel", gazebo.transform);
 			model.SetActive(false);
 			var intro = Unlock<PlanterCollectionUnlock>("IntroUnlock_AOE", park, Planter("GemTable", park, -5f, 0f, PieceType.Meta_GemRed, PieceType.Meta_GemRed),
-				List("IntroUnlock", new ActionObject { kind = K.Unlock, target = gazebo.AddComponent<UnlockableWorldObject>() }, Show(model)));
+				B.List("IntroUnlock", new ActionObject { kind = K.Unlock, target = gazebo.AddComponent<UnlockableWorldObject>() }, Show(model)));
 			GameObject reward = Obj("PatternReward", park, 5f, 0f, 2f), mosaicReward = Obj("MosaicReward", park, 0f, 0f, -2f);
 			reward.SetActive(false);
 			mosaicReward.SetActive(false);
 			var pattern = Obj("PatternUnlock_AOE", park, 5f).AddComponent<MetaPatternUnlock>();
 			pattern.planters = new[] { Planter("PatternGemTable", park, 5f, 0f, PieceType.Meta_GemBlue) };
 			pattern.aolSequencePerPlanter = new ActionListParameterPair[0];
-			pattern.targetAOLExecutor = Exec(pattern.gameObject, List("PatternUnlock", Show(reward)));
+			pattern.targetAOLExecutor = Exec(pattern.gameObject, B.List("PatternUnlock", Show(reward)));
 			var types = new PieceType[8];
 			System.Array.Fill(types, PieceType.Empty);
 			var mosaic = Planter("MosaicTable", park, -3f, -1f, types);
-			var daily = Unlock<PCTriGridUnlock>("DailyMosaic", park, mosaic, List("DailyMosaic", Show(mosaicReward)));
+			var daily = Unlock<PCTriGridUnlock>("DailyMosaic", park, mosaic, B.List("DailyMosaic", Show(mosaicReward)));
 			daily.GridCenter = mosaic.transform;
 			daily.previewRoot = Obj("MosaicPreview", park, 0f, 1f, -4f);
 			daily.blanks = Assets.Fx("MosaicBlank");
@@ -139,13 +139,6 @@ namespace Launcher
 			piece.gridLocation = new GridCoordAxial(q, r);
 			piece.transform.localPosition = GridUtilities.CubeToPosition(GridUtilities.ConvertAxialToCube(piece.gridLocation), GridUtilities.GRID_RADIUS);
 			return piece;
-		}
-
-		static ActionObjectList List(string name, params ActionObject[] steps)
-		{
-			var l = B.Asset<ActionObjectList>(name);
-			l.actions.AddRange(steps);
-			return l;
 		}
 
 		static ActionObject Show(GameObject go) { return new ActionObject { kind = K.SetActive, target = go }; }
