@@ -292,7 +292,7 @@ namespace Launcher
 			return items.Count > 0 ? string.Join(", ", items) : "empty";
 		}
 
-		// The screen: game state, the active UI screens with their buttons [name] and texts, the world's
+		// The screen: game state, the active UI screens with their buttons [name], texts, sliders and toggles, the world's
 		// clickable objects, the OnGUI lines of the last frame, and during a round the board.
 		public string Show()
 		{
@@ -343,6 +343,9 @@ namespace Launcher
 			Text x = t.GetComponent<Text>();
 			if (b) sb.Append(" [").Append(t.name).Append(b.interactable ? "]" : " off]");
 			else if (x && x.enabled && x.text != "") sb.Append(' ').Append(t.name).Append("=\"").Append(x.text.Replace("\n", " ")).Append('"');
+			// Slider and toggle positions, as the player sees them.
+			else if (t.GetComponent<Slider>()) sb.Append(' ').Append(t.name).Append('=').Append(t.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture));
+			else if (t.GetComponent<Toggle>()) sb.Append(' ').Append(t.name).Append('=').Append(t.GetComponent<Toggle>().isOn ? "on" : "off");
 			if (!b) foreach (Transform c in t) Walk(c, sb);
 		}
 	}

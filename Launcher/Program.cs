@@ -40,6 +40,8 @@ help                  this list; lines starting with # are comments";
 		public static int Main(string[] args)
 		{
 			bool fast = args.Contains("--fast");
+			// The stand-in services (store, ads, bug tracker) are reached as online ones.
+			Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			string file = args.FirstOrDefault(a => a != "--fast");
 			if (file != null && !File.Exists(file))
 			{

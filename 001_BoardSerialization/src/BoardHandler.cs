@@ -58,6 +58,8 @@ public class BoardHandler : MonoBehaviour
     public void StartRoundWithPieceTemplates(PointOfInterest_GameBoard poi, GameRecord resumeRecord)
     {
         instance = this;
+        if (Debug.isDebugBuild)
+            gameObject.AddComponent<BoardStateSerializationDebug>(); // the record overlay of debug builds
         game = GardenGame.Instance();
         gameDef = poi.gameDefFile ? poi.gameDefFile : game.defaultGameDef;
         roundData = new RoundData();

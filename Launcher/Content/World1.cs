@@ -29,6 +29,8 @@ namespace Launcher
 			mwc.myCamera = cam.AddComponent<Camera>();
 			cam.AddComponent<AudioListener>();
 			mwc.targetNode = start;
+			// Debug builds show the frame rate and the hovered piece's cell.
+			if (Debug.isDebugBuild) { cam.AddComponent<FPSCounter>(); cam.AddComponent<GridDebugGUI>(); }
 
 			Transform board = Obj("BoardArea", null).transform, park = Obj("GardenArea", null, 40f).transform;
 			Link(start, garden, Obj("ArrowToPathA", board, 9f, 0.5f));

@@ -73,7 +73,8 @@ namespace Steamworks
         public static List<LeaderboardEntry> GetLeaderboard()
         {
             var list = new List<LeaderboardEntry>();
-            if (File.Exists(BoardFile))
+            // A leaderboard that cannot be read (e.g. a folder in its place) fails the download.
+            if (File.Exists(BoardFile) || Directory.Exists(BoardFile))
                 foreach (string line in File.ReadAllLines(BoardFile))
                 {
                     string[] f = line.Split('\t');

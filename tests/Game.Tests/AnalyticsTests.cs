@@ -1,0 +1,34 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class AnalyticsTests
+{
+	[Fact]
+	public void BootScreensUnlocksAndRoundStatsReachBothServices()
+	{
+		var run = new GameRun();
+		var turns = Enumerable.Repeat(new[] { "click GrowButton", "wait 3" }, 5).SelectMany(c => c);
+		string output = run.Play(new[] { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
+			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3", "drag RollingStone Dirt", "wait 1" }
+			.Concat(turns).Concat(new[] { "wait 20", "show" }).ToArray());
+
+		string score = GameRun.Last(output, "GameOverScreen:").Split("FinalScore=\"")[1].Split('"')[0];
+		string[] firebase = File.ReadAllLines(run.Path("analytics-firebase.log")).Select(l => l.Substring(l.IndexOf(' ') + 1)).ToArray();
+		Assert.Equal("SetAnalyticsCollectionEnabled True", firebase[0]);
+		Assert.Contains("SetCurrentScreen Meta Evergarden", firebase);
+		Assert.Contains("SetCurrentScreen Playing Evergarden", firebase);
+		Assert.Contains("SetCurrentScreen GameOver Evergarden", firebase);
+		Assert.Contains(firebase, l => l.StartsWith("LogEvent UP_Gazebo playtime_minutes="));
+		string post = Assert.Single(firebase, l => l.StartsWith("LogEvent post_score "));
+		Assert.Contains(" score=" + score + " ", post);
+		Assert.Contains(" turnstaken=5 movesmade=1 ", post);
+
+		string[] unity = File.ReadAllLines(run.Path("analytics-unity.log")).Select(l => l.Substring(l.IndexOf(" event=") + 1)).ToArray();
+		Assert.Equal("event=Start_New_Game version=1.0.0", unity[0]);
+		Assert.Contains(unity, l => l.StartsWith("event=UP_Gazebo playtime_minutes="));
+		string end = Assert.Single(unity, l => l.StartsWith("event=NewRoundEnd "));
+		Assert.Contains(" Score=" + score + " ", end);
+		Assert.Contains(" TurnsTaken=5 MovesMade=1 ", end);
+	}
+}

@@ -1,0 +1,35 @@
+using Xunit;
+
+public class MenuTests
+{
+	[Fact]
+	public void LaunchPauseAndExitMenusFollowTheGameState()
+	{
+		var run = new GameRun();
+		string output = run.Play("show", "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
+			"click PauseButton", "show", "click ResumeButton", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 2",
+			"key Escape", "show", "click ResumeButton", "show");
+		string again = run.Play("show", "click ExitButton", "show");
+
+		string[] shows = output.Split("\nstate: ");
+		Assert.StartsWith("LaunchScreen", shows[1]);
+		Assert.Contains("PatchNotesScreen: Title=\"Patch notes\" Notes=\"What's new:", shows[1]);
+		Assert.Contains("LaunchScreen: Title=\"Welcome to the garden\" Version=\"Version: 1.0.0\" [PlayButton] [LeaderboardButton]", shows[1]);
+		Assert.DoesNotContain("SkipTutorialButton", shows[1]);
+		Assert.Contains("PrivacyScreen:", shows[1]);
+		Assert.StartsWith("Meta (paused)", shows[2]);
+		Assert.Contains("MetaScreen:", shows[2]);
+		Assert.Contains("PauseScreen: Title=\"Paused\" [ResumeButton] [MainMenuButton] [BugReportButton]", shows[2]);
+		Assert.StartsWith("Playing (paused)", shows[3]);
+		Assert.Contains("PauseScreen: Title=\"Paused\" [ResumeButton] [MainMenuButton] [FinishGardenButton] [BugReportButton]", shows[3]);
+		Assert.StartsWith("Playing,", shows[4]);
+		Assert.DoesNotContain("PauseScreen:", shows[4]);
+		Assert.Contains("PlayingScreen: ScoreCounter=", shows[4]);
+
+		Assert.StartsWith("state: LaunchScreen", GameRun.Last(again, "state:"));
+		Assert.DoesNotContain("PatchNotesScreen:", again);
+		Assert.DoesNotContain("PrivacyScreen:", again);
+		Assert.Contains("Quitting..", again);
+		Assert.Single(again.Split('\n'), l => l.StartsWith("state:"));
+	}
+}
