@@ -117,19 +117,19 @@ namespace UnityEngine
 		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
+	// Like the Unity player, the window's size and mode are kept in PlayerPrefs for the next start.
 	public static class Screen
 	{
-		public static int width { get; private set; }
-		public static int height { get; private set; }
-		public static bool fullScreen { get; set; }
+		const string W = "Screenmanager Resolution Width", H = "Screenmanager Resolution Height", F = "Screenmanager Fullscreen mode";
+		public static int width { get { return PlayerPrefs.GetInt(W, 1920); } }
+		public static int height { get { return PlayerPrefs.GetInt(H, 1080); } }
+		public static bool fullScreen { get { return PlayerPrefs.GetInt(F, 1) == 1; } set { PlayerPrefs.SetInt(F, value ? 1 : 0); } }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static Resolution[] resolutions
 		{
 			get { return new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } }; }
 		}
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		static Screen() { Reset(); }
-		internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
+		public static void SetResolution(int w, int h, bool full) { PlayerPrefs.SetInt(W, w); PlayerPrefs.SetInt(H, h); fullScreen = full; }
 	}
 
 	public static class Cursor

@@ -149,7 +149,6 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 			PlayerPrefs.s_data = null;
 			SceneManager.ResetEvents();
-			Screen.Reset();
 			Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
 			QualitySettings.Reset();
 			GUI.Reset();
