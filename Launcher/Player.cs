@@ -156,6 +156,7 @@ namespace Launcher
 			GameObject go = Find(name);
 			if (go.GetComponents<IPointerClickHandler>().Length > 0)
 			{
+				Reachable(go, name);
 				Selectable s = go.GetComponent<Selectable>();
 				if (s && !s.interactable) throw new ArgumentException(name + " is not interactable");
 				PointerEventData ev = Pointer(go);
@@ -169,6 +170,13 @@ namespace Launcher
 			Frame();
 			InputFeed.ReleaseMouse(0);
 			go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		}
+
+		// A UI object under a full-screen screen drawn above it does not get the pointer (Unity's raycast).
+		static void Reachable(GameObject go, string name)
+		{
+			GameObject cover = Engine.CoveredBy(go);
+			if (cover) throw new ArgumentException(name + " is covered by " + cover.name);
 		}
 
 		// The keyboard typing into a field: its text changes (onValueChanged), then editing ends (onEndEdit).
@@ -258,6 +266,7 @@ namespace Launcher
 				if (!item && (display == null || d.name == display))
 					item = d.GetComponentsInChildren<UI_InventoryItemDisplay>().FirstOrDefault(i => i.owner == d && i.inventoryIndex == slot && i.itemDefinition);
 			if (!item) throw new ArgumentException("no inventory item in slot " + slot);
+			Reachable(item.gameObject, "slot " + slot);
 			HexGrid g = Grid();
 			GridCoordAxial cell;
 			GameObject ui = null;
@@ -267,7 +276,7 @@ namespace Launcher
 			{
 				GameObject go = Find(target);
 				world = go.transform.position;
-				if (go.GetComponents<IDropHandler>().Length > 0) ui = go;
+				if (go.GetComponents<IDropHandler>().Length > 0) Reachable(ui = go, target);
 			}
 			GameObject drag = item.gameObject;
 			PointerEventData ev = Pointer(drag);
@@ -305,6 +314,7 @@ namespace Launcher
 			if (root)
 				foreach (Transform s in root)
 					if (s.gameObject.activeInHierarchy && s.childCount > 0) Walk(s, sb.Append('\n').Append(s.name).Append(':'));
+			if (uim && uim.CurrentPlayerMessage != "") sb.Append("\nmessage: ").Append(uim.CurrentPlayerMessage);
 			MetaWorldCamera cam = MetaWorldCamera.Instance();
 			if (cam)
 			{
@@ -313,6 +323,8 @@ namespace Launcher
 					if (!root || !b.transform.IsChildOf(root)) sb.Append(" [").Append(b.name).Append(']');
 				foreach (MetaArrow m in Object.FindObjectsOfType<MetaArrow>()) sb.Append(" [").Append(m.name).Append(']');
 				foreach (CameraOverrideTrigger t in Object.FindObjectsOfType<CameraOverrideTrigger>()) sb.Append(" [").Append(t.name).Append(']');
+				PCTriGridUnlock mosaic = PCTriGridUnlock.instance;
+				if (mosaic && mosaic.isActiveAndEnabled && InView(mosaic.GridCenter.position)) Mosaic(mosaic, sb.Append("\nmosaic preview"));
 			}
 			if (Engine.GuiLines.Count > 0) sb.Append("\ngui: ").Append(string.Join(" | ", Engine.GuiLines));
 			BoardHandler bh = BoardHandler.Instance();
@@ -334,6 +346,31 @@ namespace Launcher
 				sb.Append("\nempty: ").Append(string.Join(" ", empty));
 			}
 			return sb.ToString();
+		}
+
+		static bool InView(Vector3 world)
+		{
+			Vector3 s = Camera.main ? Camera.main.WorldToScreenPoint(world) : -Vector3.forward;
+			return s.z > 0f && s.x >= 0f && s.x <= Screen.width && s.y >= 0f && s.y <= Screen.height;
+		}
+
+		// The daily mosaic's preview as the player reads it: each gem hint on the table slot it stands for (the
+		// preview is the table at 0.3 of its size around the table's centre, then turned), and the blanks on the
+		// table's slots.
+		static void Mosaic(PCTriGridUnlock m, StringBuilder sb)
+		{
+			sb.Append(" (turned ").Append(Mathf.RoundToInt(m.previewRoot.transform.localEulerAngles.y) % 360).Append(" degrees):");
+			var slots = m.gridLookup.Values.ToList();
+			foreach (Transform hint in m.previewRoot.transform)
+			{
+				Vector3 at = m.GridCenter.position + hint.localPosition / 0.3f;
+				Transform slot = slots.OrderBy(t => new Vector2(t.position.x - at.x, t.position.z - at.z).sqrMagnitude).First();
+				sb.Append(' ').Append(slot.name).Append('=').Append(Name(hint));
+			}
+			sb.Append("; blank:");
+			foreach (Transform slot in slots.OrderBy(t => t.name))
+				foreach (Transform c in slot)
+					if (!c.GetComponent<GamePiece>()) sb.Append(' ').Append(slot.name);
 		}
 
 		static void Walk(Transform t, StringBuilder sb)

@@ -1,7 +1,9 @@
 // Scene "MenuScene" (loaded additively by GameLoader): the UI root, which UIManager makes persistent, with
 // the UIManager, its camera, the EventSystem, the bug reporter and every screen, in blank placeholder art.
 // Buttons are named after what they do (names unique: `click <name>` finds them). Screens start hidden,
-// and UIManager shows them by game state; the privacy screen and the letterboxes start active.
+// and UIManager shows them by game state; the privacy screen and the letterboxes start active. The full-screen
+// screens have a raycast-target background that takes the pointer from what is drawn below them: the popups
+// draw in a canvas above the others, the privacy screen in one above those.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -22,6 +24,8 @@ namespace Launcher
 			Engine.RegisterResource("PatchNotes/PatchNotes_en", new TextAsset("What's new: the garden now runs on every machine."));
 
 			Transform root = B.UI("UI", null).transform;
+			Stretch(root);
+			root.gameObject.AddComponent<Canvas>();
 			UIManager ui = root.gameObject.AddComponent<UIManager>();
 			GameObject cam = B.Obj("UICamera", root);
 			ui.UICamera = cam.AddComponent<Camera>();
@@ -37,6 +41,7 @@ namespace Launcher
 			// Options, leaderboard, bug report, patch notes, upgrades and dialog are opened by other screens.
 			var options = Screen<UI_ScreenOptions>(root, "OptionsScreen", out t);
 			ui.screen_Options = options;
+			FullScreen(options, 1);
 			Txt("Title", t, "Options");
 			options.resolution = Drop("ResolutionDropdown", t);
 			options.fullscreen = Go("FullscreenToggle", t).AddComponent<Toggle>();
@@ -47,6 +52,7 @@ namespace Launcher
 
 			var board = Screen<UIScreen_Leaderboard>(root, "LeaderboardScreen", out t);
 			ui.screen_Leaderboard = board;
+			FullScreen(board, 1);
 			Txt("Title", t, "Leaderboard");
 			board.mRanks = new List<Text>();
 			board.mNames = new List<Text>();
@@ -64,6 +70,7 @@ namespace Launcher
 
 			var bug = Screen<UIScreen_BugReport>(root, "BugReportScreen", out t);
 			ui.screen_BugReport = bug;
+			FullScreen(bug, 1);
 			Txt("Title", t, "Report a bug");
 			bug.reporter = reporter;
 			reporter.screenshotPreview = Go("ScreenshotPreview", t).AddComponent<RawImage>();
@@ -79,22 +86,26 @@ namespace Launcher
 
 			var notes = Screen<UIScreen_PatchNotes>(root, "PatchNotesScreen", out t);
 			ui.screen_patchNotes = notes;
+			FullScreen(notes, 1);
 			Txt("Title", t, "Patch notes");
 			notes.notes = Txt("Notes", t);
 			Btn("ClosePatchNotesButton", t, () => notes.gameObject.SetActive(false), "Close");
 
 			ui.screen_upgrade = Upgrade(root, "UpgradeScreen", "");
 			ui.screen_upgradeFullScreen = Upgrade(root, "FullUpgradeScreen", "Full");
+			FullScreen(ui.screen_upgradeFullScreen, 1);
 
 			// ShowDialog/HideDialog show and hide the dialog's own object (its Update runs the countdown while shown).
 			var dialog = Screen<UIScreen_Dialog>(root, "DialogScreen", out t);
 			ui.screen_Dialog = dialog;
+			FullScreen(dialog, 1);
 			dialog.mRoot = dialog.gameObject;
 			dialog.mMessage = Txt("Message", t);
 			dialog.mButton = Btn("DialogOkButton", t, dialog.BTN_OK, "OK");
 
 			var launch = Screen<UIScreen_Launch>(root, "LaunchScreen", out t);
 			ui.screen_launch = launch;
+			FullScreen(launch);
 			Txt("Title", t, "Welcome to the garden");
 			launch.versionLabel = Txt("Version", t);
 			launch.menuMusicSource = launch.gameObject.AddComponent<AudioSource>();
@@ -154,6 +165,7 @@ namespace Launcher
 
 			var over = Screen<UIScreen_GameOver>(root, "GameOverScreen", out t);
 			ui.screen_GameOver = over;
+			FullScreen(over);
 			Txt("Title", t, "Garden finished");
 			over.finalScore = Txt("FinalScore", t, "0");
 			over.energyMeter = Go("EnergyMeter", t).AddComponent<Image>();
@@ -205,6 +217,7 @@ namespace Launcher
 
 			var pause = Screen<UIScreen_Pause>(root, "PauseScreen", out t);
 			ui.screen_Paused = pause;
+			FullScreen(pause);
 			Txt("Title", t, "Paused");
 			Btn("ResumeButton", t, pause.OnBTN_Resume, "Resume");
 			pause.btn_MainMenu = Btn("MainMenuButton", t, pause.OnBTN_MainMenu, "Main menu");
@@ -219,11 +232,13 @@ namespace Launcher
 
 			var text = Screen<UIScreen_TextOverlay>(root, "TextOverlayScreen", out t);
 			ui.screen_TextOverlay = text;
+			FullScreen(text);
 			text.label = Txt("Text", t);
 			Btn("CloseTextButton", t, text.Dismiss, "OK");
 
 			var unlock = Screen<UIScreen_UnlockOverlay>(root, "UnlockOverlayScreen", out t);
 			ui.screen_UnlockOverlay = unlock;
+			FullScreen(unlock);
 			unlock.headerLabel = Txt("Header", t);
 			unlock.contentLabel = Txt("Content", t);
 			unlock.descriptionLabel = Txt("Description", t);
@@ -232,6 +247,7 @@ namespace Launcher
 
 			var privacy = Screen<UIScreen_Privacy>(root, "PrivacyScreen", out t, true);
 			ui.screen_privacy = privacy;
+			FullScreen(privacy, 2);
 			Txt("Text", t, "We collect anonymous play statistics to improve the game. Please accept the privacy policy to play.");
 			privacy.m_DefaultSelected = Btn("AcceptPrivacyButton", t, privacy.OnBTN_Accept, "Accept");
 
@@ -251,6 +267,25 @@ namespace Launcher
 			T s = Go(name, root, active).AddComponent<T>();
 			t = s.transform;
 			return s;
+		}
+
+		// Over the whole screen, with a raycast-target background; sortingOrder > 0: in a canvas of that order.
+		static void FullScreen(Component screen, int sortingOrder = 0)
+		{
+			Stretch(screen.transform);
+			screen.gameObject.AddComponent<Image>();
+			if (sortingOrder == 0) return;
+			Canvas c = screen.gameObject.AddComponent<Canvas>();
+			c.overrideSorting = true;
+			c.sortingOrder = sortingOrder;
+		}
+
+		static void Stretch(Transform t)
+		{
+			var r = (RectTransform)t;
+			r.anchorMin = Vector2.zero;
+			r.anchorMax = new Vector2(1f, 1f);
+			r.sizeDelta = Vector2.zero;
 		}
 
 		static Dropdown Drop(string name, Transform parent)

@@ -94,8 +94,8 @@ namespace Launcher
 			daily.GridCenter = mosaic.transform;
 			daily.previewRoot = Obj("MosaicPreview", park, 0f, 1f, -4f);
 			daily.blanks = Assets.Fx("MosaicBlank");
-			GameObject hint = Assets.Fx("MosaicHint");
-			for (int i = 0; i < 3; i++) daily.pieceTypeCount.Add(new PCTriGridUnlock.PieceCount { count = 1, type = (PieceType)((int)PieceType.Meta_GemRed + i), hint = hint });
+			// One hint a gem kind, named after the gem.
+			for (int i = 0; i < 3; i++) daily.pieceTypeCount.Add(new PCTriGridUnlock.PieceCount { count = 1, type = (PieceType)((int)PieceType.Meta_GemRed + i), hint = Assets.Fx(Assets.Gems[i].name + "Hint") });
 			daily.gemCount = 3;
 			daily.blankCount = 2;
 			GameObject zone = Obj("PlanterZoom", park);

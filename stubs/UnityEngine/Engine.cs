@@ -14,6 +14,8 @@
 //                          persistent: Instantiate copies them onto the clone (see Events.cs).
 // Engine.GuiLines          texts drawn by GUI/GUILayout in the last OnGUI pass; Engine.ClickGui(text) makes the
 //                          next GUI.Button/GUILayout.Button with that text return true.
+// Engine.CoveredBy(go)     the full-screen raycast target drawn above a UI object that takes the pointer
+//                          from it (null: none; see Raycast in UI.cs).
 // Engine.QuitRequested     set by Application.Quit() (OnApplicationQuit is sent at the end of that frame).
 // Engine.DebugBuild        Debug.isDebugBuild (env GARDEN_DEBUG_BUILD "1"/"true").
 // Engine.DataPath          Application.persistentDataPath (env GARDEN_DATA_PATH, default ~/.garden-data).
@@ -75,6 +77,7 @@ namespace UnityEngine
 		internal static readonly List<string> s_guiLines = new List<string>(), s_guiClicks = new List<string>();
 		public static IReadOnlyList<string> GuiLines { get { return s_guiLines; } }
 		public static void ClickGui(string text) { s_guiClicks.Add(text); }
+		public static GameObject CoveredBy(GameObject ui) { return UI.Raycast.Cover(ui); }
 
 		class Invocation { public MonoBehaviour owner; public string method; public double time; public float rate; }
 		class PendingLoad { public string name; public LoadSceneMode mode; public AsyncOperation op; public int frame; }

@@ -1,8 +1,19 @@
-// Unity engine stand-in: UnityEngine.UI components (state only, no layout or drawing) and EventSystems.
+// Unity engine stand-in: UnityEngine.UI components (state only, no layout or drawing), Canvas and EventSystems.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	// Draw order of the UI: the canvas's sortingOrder (a nested canvas's own only with overrideSorting), then
+	// hierarchy order.
+	public sealed class Canvas : Behaviour
+	{
+		public int sortingOrder { get; set; }
+		public bool overrideSorting { get; set; }
+	}
+}
 
 namespace UnityEngine.EventSystems
 {
@@ -179,6 +190,54 @@ namespace UnityEngine.UI
 		{
 			get { return m_Text; }
 			set { string v = value ?? ""; if (m_Text == v) return; m_Text = v; onValueChanged.Invoke(v); }
+		}
+	}
+
+	// The stand-in's raycast, without layout: the pointer on a UI object also hits every active raycast-target
+	// Graphic in a canvas whose rect covers the whole screen. The topmost of those drawn above the object
+	// (Engine.CoveredBy) takes the pointer instead. Objects outside canvases draw below every canvas.
+	internal static class Raycast
+	{
+		internal static GameObject Cover(GameObject target)
+		{
+			Graphic top = null;
+			foreach (Graphic g in Object.FindObjectsOfType<Graphic>())
+				if (g.isActiveAndEnabled && g.raycastTarget && Order(g.transform) != int.MinValue && FullScreen(g.transform)
+					&& Compare(g.transform, target.transform) > 0 && (!top || Compare(g.transform, top.transform) > 0)) top = g;
+			return top ? top.gameObject : null;
+		}
+
+		static bool FullScreen(Transform t)
+		{
+			RectTransform r = t as RectTransform;
+			return r != null && r.rect.width >= Screen.width && r.rect.height >= Screen.height;
+		}
+
+		static int Order(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				Canvas c = t.GetComponent<Canvas>();
+				if (c && (c.overrideSorting || t.parent == null || !t.parent.GetComponentInParent<Canvas>())) return c.sortingOrder;
+			}
+			return int.MinValue;
+		}
+
+		static List<int> Path(Transform t)
+		{
+			var p = new List<int>();
+			for (; t != null; t = t.parent) p.Insert(0, t.GetSiblingIndex());
+			return p;
+		}
+
+		// Above zero when a draws after (above) b; a child draws after its parent.
+		static int Compare(Transform a, Transform b)
+		{
+			int c = Order(a).CompareTo(Order(b));
+			if (c != 0) return c;
+			List<int> pa = Path(a), pb = Path(b);
+			for (int i = 0; i < pa.Count && i < pb.Count; i++) if (pa[i] != pb[i]) return pa[i].CompareTo(pb[i]);
+			return pa.Count.CompareTo(pb.Count);
 		}
 	}
 

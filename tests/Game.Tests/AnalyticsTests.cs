@@ -31,4 +31,17 @@ public class AnalyticsTests
 		Assert.Contains(" Score=" + score + " ", end);
 		Assert.Contains(" TurnsTaken=5 MovesMade=1 ", end);
 	}
+
+	// With --fast, time passes only for the commands: typed slowly or read from a file, a round takes as long.
+	[Fact]
+	public void RoundTimeIsTheSameHoweverFastTheCommandsArrive()
+	{
+		string[] round = RoundTests.StartRound.Concat(new[] { "click GrowButton", "wait 3", "key Escape", "click FinishGardenButton", "wait 12" }).ToArray();
+		GameRun file = new GameRun(), typed = new GameRun();
+		file.Play(round);
+		typed.Type(200, round);
+
+		string RoundTime(GameRun run) => File.ReadAllLines(run.Path("analytics-unity.log")).Single(l => l.Contains(" event=NewRoundEnd ")).Split(" RoundTIME=")[1];
+		Assert.Equal(RoundTime(file), RoundTime(typed));
+	}
 }

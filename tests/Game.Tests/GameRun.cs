@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,11 +16,12 @@ using Xunit;
 public sealed class GameRun
 {
 	public readonly string DataPath = Directory.CreateTempSubdirectory("garden-test").FullName;
-	readonly bool debugBuild;
+	/// <summary>The start program's settings (environment variables).</summary>
+	public readonly Dictionary<string, string> Settings = new Dictionary<string, string> { ["GARDEN_STEAM_USER"] = "tester" };
 
 	public GameRun(bool debugBuild = false)
 	{
-		this.debugBuild = debugBuild;
+		Settings["GARDEN_DEBUG_BUILD"] = debugBuild ? "1" : "0";
 	}
 
 	public string Path(string relative)
@@ -31,19 +34,38 @@ public sealed class GameRun
 	{
 		string script = Path("script-" + Guid.NewGuid().ToString("N") + ".txt");
 		File.WriteAllLines(script, commands.Append("quit"));
+		return Run(script, null);
+	}
+
+	/// <summary>Types the commands (then quit) on standard input, one every pauseMs, as a player at the console.</summary>
+	public string Type(int pauseMs, params string[] commands)
+	{
+		return Run(null, input =>
+		{
+			foreach (string c in commands.Append("quit"))
+			{
+				Thread.Sleep(pauseMs);
+				input.WriteLine(c);
+				input.Flush();
+			}
+		});
+	}
+
+	string Run(string script, Action<StreamWriter> type)
+	{
 		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true };
 		psi.ArgumentList.Add(System.IO.Path.Combine(AppContext.BaseDirectory, "Launcher.dll"));
 		psi.ArgumentList.Add("--fast");
-		psi.ArgumentList.Add(script);
+		if (script != null) psi.ArgumentList.Add(script);
 		psi.Environment["GARDEN_DATA_PATH"] = DataPath;
-		psi.Environment["GARDEN_DEBUG_BUILD"] = debugBuild ? "1" : "0";
-		psi.Environment["GARDEN_STEAM_USER"] = "tester";
+		foreach (var s in Settings) psi.Environment[s.Key] = s.Value;
 		using (Process p = Process.Start(psi))
 		{
 			var err = p.StandardError.ReadToEndAsync();
-			string output = p.StandardOutput.ReadToEnd();
+			var output = p.StandardOutput.ReadToEndAsync();
+			type?.Invoke(p.StandardInput);
 			Assert.True(p.WaitForExit(120000), "the game did not end");
-			return output + err.Result;
+			return output.Result + err.Result;
 		}
 	}
 

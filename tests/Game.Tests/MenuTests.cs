@@ -6,7 +6,7 @@ public class MenuTests
 	public void LaunchPauseAndExitMenusFollowTheGameState()
 	{
 		var run = new GameRun();
-		string output = run.Play("show", "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
+		string output = run.Play("show", "click PlayButton", "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
 			"click PauseButton", "show", "click ResumeButton", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 2",
 			"key Escape", "show", "click ResumeButton", "show");
 		string again = run.Play("show", "click ExitButton", "show");
@@ -17,6 +17,7 @@ public class MenuTests
 		Assert.Contains("LaunchScreen: Title=\"Welcome to the garden\" Version=\"Version: 1.0.0\" [PlayButton] [LeaderboardButton]", shows[1]);
 		Assert.DoesNotContain("SkipTutorialButton", shows[1]);
 		Assert.Contains("PrivacyScreen:", shows[1]);
+		Assert.Contains("error: PlayButton is covered by PrivacyScreen", output);
 		Assert.StartsWith("Meta (paused)", shows[2]);
 		Assert.Contains("MetaScreen:", shows[2]);
 		Assert.Contains("PauseScreen: Title=\"Paused\" [ResumeButton] [MainMenuButton] [BugReportButton]", shows[2]);

@@ -15,7 +15,7 @@ public class OptionsTests
 
 		Assert.Contains("OptionsScreen: Title=\"Options\" Label=\"1920 x 1080\" FullscreenToggle=on Label=\"Ultra\" SfxVolumeSlider=100 MusicVolumeSlider=100", first);
 		Assert.Contains("Setting quality level: Low", first);
-		var save = (SaveFile)new SaveFileSerializer().Deserialize(File.OpenRead(run.Path("steam/remote/ever_save.bin")), new SaveFile(), typeof(SaveFile));
+		var save = (SaveFile)new SaveFileSerializer().Deserialize(File.OpenRead(run.Path("steam/remote/tester/ever_save.bin")), new SaveFile(), typeof(SaveFile));
 		Assert.Equal((50, 20, 1), (save.intValues["SoundFX"], save.intValues["Music"], save.intValues["quality"]));
 		Assert.Contains("Setting quality level: Low", second.Substring(0, second.IndexOf("> ")));
 		Assert.Contains("Label=\"1280 x 720\" FullscreenToggle=off Label=\"Low\" SfxVolumeSlider=50 MusicVolumeSlider=20", second);

@@ -7,7 +7,7 @@ public class SaveTests
 {
 	public static SaveFile ReadSave(GameRun run)
 	{
-		using (FileStream f = File.OpenRead(run.Path("steam/remote/ever_save.bin")))
+		using (FileStream f = File.OpenRead(run.Path("steam/remote/tester/ever_save.bin")))
 			return (SaveFile)new SaveFileSerializer().Deserialize(f, new SaveFile(), typeof(SaveFile));
 	}
 

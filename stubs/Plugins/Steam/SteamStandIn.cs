@@ -15,8 +15,8 @@ namespace Steamworks
     }
 
     /// <summary>
-    /// Files live in GARDEN_STEAM_PATH (default: "steam" in the data path), under remote/;
-    /// the leaderboard is leaderboard.txt there, one "name&lt;TAB&gt;score" a line.
+    /// Files live in GARDEN_STEAM_PATH (default: "steam" in the data path), under remote/&lt;user&gt;/,
+    /// each user's own; the leaderboard, shared by all users, is leaderboard.txt there, one "name&lt;TAB&gt;score" a line.
     /// The user is GARDEN_STEAM_USER (default: the OS user). The app is not owned and a purchase
     /// fails, unless a test calls SetOwnedForTest.
     /// </summary>
@@ -55,7 +55,7 @@ namespace Steamworks
             return owned;
         }
 
-        static string Remote(string name) { return Path.Combine(RootPath, "remote", Path.GetFileName(name)); }
+        static string Remote(string name) { return Path.Combine(RootPath, "remote", UserName, Path.GetFileName(name)); }
 
         public static bool FileExists(string name) { return File.Exists(Remote(name)); }
         public static byte[] FileRead(string name) { return FileExists(name) ? File.ReadAllBytes(Remote(name)) : null; }
