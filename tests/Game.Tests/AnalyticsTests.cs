@@ -8,10 +8,11 @@ public class AnalyticsTests
 	public void BootScreensUnlocksAndRoundStatsReachBothServices()
 	{
 		var run = new GameRun();
+		// Five turns; an egg's extra turn leaves the round to be finished from the pause screen.
 		var turns = Enumerable.Repeat(new[] { "click GrowButton", "wait 3" }, 5).SelectMany(c => c);
 		string output = run.Play(new[] { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
 			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3", "drag RollingStone Dirt", "wait 1" }
-			.Concat(turns).Concat(new[] { "wait 20", "show" }).ToArray());
+			.Concat(turns).Concat(new[] { "key Escape", "click FinishGardenButton", "wait 20", "show" }).ToArray());
 
 		string score = GameRun.Last(output, "GameOverScreen:").Split("FinalScore=\"")[1].Split('"')[0];
 		string[] firebase = File.ReadAllLines(run.Path("analytics-firebase.log")).Select(l => l.Substring(l.IndexOf(' ') + 1)).ToArray();
