@@ -41,6 +41,7 @@ public class BoardHandler : MonoBehaviour
     bool finished;
     bool cleanedUp;
     bool stateDirty;
+    bool scoreDirty;
     bool newHighShown;
     List<GridCoordAxial> matchedPatternCells = new List<GridCoordAxial>();
     List<KeyValuePair<GridCoordAxial, GameObject>> deadRoots = new List<KeyValuePair<GridCoordAxial, GameObject>>();
@@ -115,6 +116,7 @@ public class BoardHandler : MonoBehaviour
             roundData.armadilloChance = gameDef.armadilloChanceStart;
             NextPattern();
             SpawnStartPieces();
+            RecountScore();
             pendingPoints = 0;
             game.SetGameState(GameState.PregamePowerupSelect);
         }
@@ -320,8 +322,8 @@ public class BoardHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The current pattern found on the board (wild cards spend a use) gives the matched pieces'
-    /// points again and moves on to the next pattern; meta patterns are checked after.
+    /// The current pattern found on the board (wild cards spend a use) moves on to the next
+    /// pattern; meta patterns are checked after.
     /// </summary>
     IEnumerator CheckPatterns()
     {
@@ -331,11 +333,9 @@ public class BoardHandler : MonoBehaviour
         if (collection && collection.patterns.Length > 0 && PatternUtilities.FindAPatternMatch(grid,
             collection.patterns[roundData.currentPatternIndex % collection.patterns.Length], roundData.currentPatternType, matchedPatternCells, out found))
         {
-            int bonus = 0;
             List<GameObject> highlights = new List<GameObject>();
             for (int i = 0; i < found.pieces.Count; i++)
             {
-                bonus += found.pieces[i].pointValue;
                 GamePiece_WildCard wild = found.pieces[i] as GamePiece_WildCard;
                 if (wild)
                     wild.Use();
@@ -343,7 +343,6 @@ public class BoardHandler : MonoBehaviour
                     highlights.Add(Instantiate(game.patternHighlightPrefab, grid.CalculateObjectWorldPosForGridPosition(found.cells[i]), grid.transform.rotation));
             }
             matchedPatternCells.AddRange(found.cells);
-            AddPoints(bonus);
             roundData.patternDifficulty++;
             CylelinAnalytics.AddToCumulativeStat("PatternsMade", 1);
             NextPattern();
@@ -470,12 +469,12 @@ public class BoardHandler : MonoBehaviour
         grid.DestroyGridObject(plant.gameObject);
     }
 
-    // Score: pieces count their pointValue while on the board.
+    // The score follows the board: it is recounted once the frame's changes are done (LateUpdate).
     public void NotifyPieceAdded(GamePiece piece, GridCoordAxial loc)
     {
         if (piece.myGrid != grid)
             return;
-        AddPoints(piece.pointValue);
+        scoreDirty = true;
         // A piece spawned in place of a cell's ground (an inventory drop, water) goes onto fresh
         // dirt instead: the board stays dirt with pieces stacked on it, which is what a BoardState
         // saves and restores.
@@ -495,10 +494,39 @@ public class BoardHandler : MonoBehaviour
     {
         if (piece.myGrid != grid)
             return;
-        AddPoints(-piece.pointValue);
+        scoreDirty = true;
         GameObject root;
         if (grid.gridLookup.TryGetValue(piece.gridLocation, out root) && root == piece.gameObject)
             deadRoots.Add(new KeyValuePair<GridCoordAxial, GameObject>(piece.gridLocation, root));
+    }
+
+    /// <summary>
+    /// The round's score is what the game-over tally counts: the game definition's plants and
+    /// monolith on the board, each at its prefab's pointValue.
+    /// </summary>
+    int TallyScore()
+    {
+        List<GamePieceDefinition> defs = new List<GamePieceDefinition>();
+        foreach (GamePiece plant in gameDef.mPlantPrefabs)
+        {
+            if (plant.pieceDefinition)
+                defs.Add(plant.pieceDefinition);
+        }
+        if (gameDef.mMonolithPrefab)
+            defs.Add(gameDef.mMonolithPrefab.pieceDefinition);
+        int score = 0;
+        foreach (GamePieceDefinition def in defs)
+            score += GetItemCount(def) * def.spawnPrefab.pointValue;
+        return score;
+    }
+
+    // The change to the board's tally shows as points gained or lost.
+    void RecountScore()
+    {
+        scoreDirty = false;
+        int points = TallyScore() - roundData.score;
+        if (points != 0)
+            AddPoints(points);
     }
 
     void AddPoints(int points)
@@ -551,6 +579,8 @@ public class BoardHandler : MonoBehaviour
                 grid.gridLookup.Remove(dead.Key);
         }
         deadRoots.Clear();
+        if (scoreDirty)
+            RecountScore();
     }
 
     void RefreshScoreDisplay()
@@ -570,7 +600,8 @@ public class BoardHandler : MonoBehaviour
 
     /// <summary>
     /// Ends the round (pause menu, or no turns left): the record is dropped so it is not resumed,
-    /// the high score kept, and the game-over tally shown; its OK button wraps up to the world.
+    /// the high score kept, the score submitted to the leaderboard, and the game-over tally shown;
+    /// its OK button wraps up to the world.
     /// </summary>
     public void FinishGarden()
     {
@@ -581,6 +612,7 @@ public class BoardHandler : MonoBehaviour
         SaveGame.currentGameRecord = null;
         SaveGame.SetDirty();
         CylelinAnalytics.EndRound();
+        RecountScore();
         int score = roundData.score;
         bool newHigh = score > highScore;
         if (newHigh)
@@ -590,6 +622,8 @@ public class BoardHandler : MonoBehaviour
         ui.screen_gamePlayModes.UpdateScore(score);
         ui.screen_gamePlayModes.UpdateHighScore(Mathf.Max(score, highScore), newHigh);
         ui.ActivateScreen(ui.screen_GameOver.gameObject);
+        StartCoroutine(Platform.Get().SubmitScore(score, delegate { Debug.Log("Score submitted: " + score); },
+            delegate (int rank) { Debug.Log("Leaderboard rank: " + rank); }, Debug.Log));
         Button ok = ui.screen_GameOver.OkButton ? ui.screen_GameOver.OkButton.GetComponent<Button>() : null;
         if (ok)
             ok.onClick.AddListener(OnGameOverOk);

@@ -25,6 +25,12 @@ public interface IPlatform
     /// </summary>
     void DownloadScores(int startIndex, int endIndex, LeaderboardFilter filter, Action<List<Hashtable>> OnComplete, Action<string> OnFail);
 
+    /// <summary>
+    /// A coroutine that submits the round's score: OnCompleteSubmit, then OnCalculatedRank with
+    /// the player's rank, or OnFail with the error.
+    /// </summary>
+    IEnumerator SubmitScore(long score, Action OnCompleteSubmit, Action<int> OnCalculatedRank, Action<string> OnFail);
+
     bool IsLimitedDemo();
 
     void InitiateFullVersionPurchase(Action<bool, string> onComplete);

@@ -5,7 +5,7 @@ using Steamworks;
 using UnityEngine;
 
 /// <summary>
-/// The Steam platform: saves in Steam remote storage, the score table from the Steam leaderboard,
+/// The Steam platform: saves in Steam remote storage, the score table on the Steam leaderboard,
 /// the full version from the Steam store. Loads and saves answer at once (options are read right
 /// after Platform.Create); scores and purchases answer on the next frame.
 /// </summary>
@@ -70,6 +70,28 @@ public class PlatformSteam : MonoBehaviour, IPlatform
             if (error != null) OnFail(error);
             else OnComplete(rows);
         }));
+    }
+
+    /// <summary>
+    /// Keeps the user's best score on the leaderboard, on the next frame; the rank is the user's
+    /// place after it.
+    /// </summary>
+    public IEnumerator SubmitScore(long score, Action OnCompleteSubmit, Action<int> OnCalculatedRank, Action<string> OnFail)
+    {
+        yield return null;
+        int rank;
+        try
+        {
+            SteamStandIn.AddLeaderboardEntry(SteamStandIn.UserName, score);
+            rank = SteamStandIn.GetLeaderboard().Find(e => e.name == SteamStandIn.UserName).rank;
+        }
+        catch (Exception e)
+        {
+            OnFail("Leaderboard upload failed: " + e.Message);
+            yield break;
+        }
+        OnCompleteSubmit();
+        OnCalculatedRank(rank);
     }
 
     public bool IsLimitedDemo()

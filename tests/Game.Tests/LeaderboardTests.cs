@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -52,5 +53,42 @@ public class LeaderboardTests
 
 		Assert.Contains("Leaderboard download failed", output);
 		Assert.Contains("Name=\"Error\"", Rows(output, 1));
+	}
+
+	static readonly string[] Round = { "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3" };
+	static readonly string[] Finish = { "key Escape", "click FinishGardenButton", "wait 12", "show", "click ContinueButton", "wait 3" };
+
+	// The tally's totals of the game-over shows, each checked against the round's own score.
+	static int[] Tallies(string output)
+	{
+		return output.Split("> show").Skip(1).Select(show =>
+		{
+			string total = GameRun.Last(show, "GameOverScreen:").Split("FinalScore=\"")[1].Split('"')[0];
+			Assert.Contains(", score " + total + ",", GameRun.Last(show, "round:"));
+			return int.Parse(total, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+		}).ToArray();
+	}
+
+	[Fact]
+	public void RoundsOfTwoUsersReachTheSharedLeaderboardWithTheirTalliedScores()
+	{
+		string steam = Directory.CreateTempSubdirectory("garden-steam").FullName;
+		GameRun ann = new GameRun(), tester = new GameRun();
+		ann.Settings["GARDEN_STEAM_USER"] = "ann";
+		ann.Settings["GARDEN_STEAM_PATH"] = tester.Settings["GARDEN_STEAM_PATH"] = steam;
+		string[] start = { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4" };
+
+		// Ann's first round (powerups unlocked) has water on the board, which the tally does not count, and grown plants.
+		string[] water = { "click BoardPlayButton", "wait 3", "drop PowerupInventory 0 BoardInventory", "click StartRoundButton", "wait 3", "drop 0 Dirt", "wait 1" };
+		int[] annRounds = Tallies(ann.Play(new[] { "key L", "key O", "key V", "key E" }.Concat(start).Concat(water).Concat(new[] { "click GrowButton", "wait 3", "click GrowButton", "wait 3" })
+			.Concat(Finish).Concat(Round).Concat(Finish).ToArray()));
+		string output = tester.Play(start.Concat(Round).Concat(Finish).Concat(new[] { "click ModesLeaderboardButton", "wait 1", "show" }).ToArray());
+		int testerRound = Tallies(output.Substring(0, output.LastIndexOf("> show")))[0];
+
+		// Each user's best round; the store keeps it when a later round is lower. Tester's own start has its own save.
+		var rows = new[] { ("ann", annRounds.Max()), ("tester", testerRound) }.OrderByDescending(r => r.Item2).ToArray();
+		Assert.Equal("LeaderboardScreen: Title=\"Leaderboard\"" + string.Concat(rows.Select((r, i) => $" Rank=\"{i + 1}\" Name=\"{r.Item1}\" Score=\"{r.Item2:n0}\""))
+			+ " [CloseLeaderboardButton]", Rows(output, 2));
+		Assert.DoesNotContain("error:", output);
 	}
 }
