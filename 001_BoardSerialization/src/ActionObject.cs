@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using I2.Loc;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -12,7 +13,7 @@ using Object = UnityEngine.Object;
 [Serializable]
 public class ActionObject
 {
-	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, SendMessage, CameraOverride, Destroy }
+	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, SendMessage, CameraOverride, Destroy, ShowText, ShowUnlock }
 
 	public Kind kind;
 	public Object target;
@@ -21,10 +22,12 @@ public class ActionObject
 	public string destinationName;
 	public bool active = true;	// SetActive
 	public float seconds;	// Wait, MoveTo
-	public string text;	// SendMessage method, SetSaveInt key
-	public string argument;	// optional SendMessage argument
+	public string text;	// SendMessage method, SetSaveInt key, ShowText term, ShowUnlock header term
+	public string argument;	// optional SendMessage argument, ShowUnlock content term
+	public string description;	// ShowUnlock description term
 	public int value = 1;	// SetSaveInt
 	public CameraOverrideParms cameraParms = new CameraOverrideParms();	// CameraOverride, looking at the target
+	public ActionObjectCondition[] conditions;	// the step is skipped unless they hold
 
 	/// <summary>
 	/// With instant (a save restore) only the steps that leave a lasting state apply, at once; waits,
@@ -32,6 +35,10 @@ public class ActionObject
 	/// </summary>
 	public IEnumerator Run(MonoBehaviour owner, List<ActionObjectParameter> parms, bool instant)
 	{
+		if (!ActionObjectEngine.CheckConditions(conditions, owner))
+		{
+			yield break;
+		}
 		GameObject go = Find(target, targetName, owner, parms);
 		switch (kind)
 		{
@@ -90,6 +97,14 @@ public class ActionObject
 					piece.myGrid.DestroyGridObject(go);
 				else
 					Object.Destroy(go);
+				break;
+			case Kind.ShowText:
+				UIManager.Instance().screen_TextOverlay.EnableWithText(LocalizationManager.GetTermTranslation(text));
+				break;
+			case Kind.ShowUnlock:
+				// The overlay shows a copy of the target.
+				UIManager.Instance().screen_UnlockOverlay.EnableWithTextAndPrefab(LocalizationManager.GetTermTranslation(text),
+					LocalizationManager.GetTermTranslation(argument), LocalizationManager.GetTermTranslation(description), go);
 				break;
 			case Kind.CameraOverride:
 				// Waits for the end, or only for the blend-out to start when the parms say so.

@@ -252,7 +252,8 @@ public class CinematicCamera : MonoBehaviour
 		if (m_Enabled)
 		{
 			MetaWorldCamera.Instance().gameObject.SetActive(true);
-			Instance().m_Camera.transform.SetParent(MetaWorldCamera.Instance().transform, true);
+			// The camera goes back at its place on the rig, wherever it flew.
+			Instance().m_Camera.transform.SetParent(MetaWorldCamera.Instance().transform, false);
 			Destroy(Instance().gameObject);
 		}
 		else

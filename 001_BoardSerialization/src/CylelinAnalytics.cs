@@ -218,6 +218,7 @@ public class CylelinAnalytics : MonoBehaviour
         roundTotals.Add("PatternsMade", 0);
         roundTotals.Add("TotalRabbits", 0);
         roundTotals.Add("Score", 0);
+        roundTotals.Add("Gems", 0);
         roundTotals.Add("TotalMonoliths", 0);
         roundTotals.Add("L2MonolithsCreated", 0);
         roundTotals.Add("L3MonolithsCreated", 0);

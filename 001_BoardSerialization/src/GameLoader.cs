@@ -157,6 +157,12 @@ public class GameLoader : MonoBehaviour
 		
 		UIManager.Instance().AllScenesLoaded();
 
+		// A debug save is loaded before the game reads its inventories and energy from the save.
+		if (debugLoadSuffix != string.Empty)
+		{
+			SaveGame.DebugLoad(debugLoadSuffix);
+		}
+
 		// This is so other stuff has a chance to Instantiate to Awake() before we receive the event
 		// that all scenes are loaded.
 		game.AllScenesLoaded();
@@ -177,7 +183,6 @@ public class GameLoader : MonoBehaviour
 		// This used to be in the load scene corountine, wait till UI and singletons are loaded
 		if (debugLoadSuffix != string.Empty)
 		{
-			SaveGame.DebugLoad(debugLoadSuffix);
 			debugLoadSuffix = string.Empty;
 
 			// The debug save is loaded first, so the restore steps in LoadPrimaryScene_Internal

@@ -50,6 +50,27 @@ public class GamePiece_Egg : GamePiece
     }
 
     /// <summary>
+    /// The board state keeps whether the egg has cracked, so an undo or a resume hatches it on time.
+    /// </summary>
+    public override BoardSerialization.PlacedPieceInfo SerializePieceInfo()
+    {
+        BoardSerialization.PlacedPieceInfo info = new BoardSerialization.PlacedPieceInfo
+        {
+            m_State1 = IAmACrackedEgg ? 1u : 0u
+        };
+
+        return info;
+    }
+
+    public override void DeserializeStateFromPieceInfo(BoardSerialization.PlacedPieceInfo pieceInfo)
+    {
+        if (pieceInfo.m_State1 != 0)
+        {
+            DoEggCrack();
+        }
+    }
+
+    /// <summary>
     /// Hatches: draws one reward by spawnChance and puts it in the egg's cell in place of the egg.
     /// Flower3..Flower6 are the plant prefabs of that size, so Flower3 is mPlantPrefabs[2].
     /// </summary>

@@ -294,7 +294,11 @@ public class MetaWorldCamera : MonoBehaviour
 			fov = Mathf.Lerp(blendingIn ? o.startFOV : fov, p.FOVOverride > 0f ? p.FOVOverride : defaultFOV, w);
 		}
 		transform.SetPositionAndRotation(pos, rot);
-		myCamera.fieldOfView = fov;
+		// The free camera zooms the camera while it flies it.
+		if (!CinematicCamera.m_Enabled)
+		{
+			myCamera.fieldOfView = fov;
+		}
 	}
 
 	/// <summary>

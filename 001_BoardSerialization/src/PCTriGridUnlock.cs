@@ -221,8 +221,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
 
 
         List<GridCoordTri> potentialSpots = new List<GridCoordTri>(gridLookup.Keys);
-        // Offsets are stored relative to the first spot of each piece type, and the first spot
-        // gets offset (0,0,0).
+        // Offsets are stored relative to the first gem's spot, which gets offset (0,0,0).
         GridCoordTri rootspot = new GridCoordTri(0, 0, 0);
 
 
@@ -245,7 +244,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                     p = potentialSpots[spot];
                 }
                 usedSpots.Add(p);
-                if (i == 0)
+                if (patternOffsets.Count == 0)
                 {
                     rootspot = p;
                 }

@@ -153,6 +153,7 @@ public class UIScreen_Launch : UIScreen_Base
     public void OnBTN_Exit()
     {
         CylelinAnalytics.SavePlaytime();
+        SaveGame.DoSaveNow();
         Debug.Log("Quitting..");
         Application.Quit(); // does nothing in the editor
 

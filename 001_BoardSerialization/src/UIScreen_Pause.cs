@@ -80,6 +80,7 @@ public class UIScreen_Pause : MonoBehaviour
 	{
 		// Playtime is saved before quitting because nothing runs after Application.Quit.
 		CylelinAnalytics.SavePlaytime();
+		SaveGame.DoSaveNow();
 
 		Application.Quit();
 	}

@@ -30,7 +30,8 @@ public class UI_ScreenOptions : UIScreen_Base
     void OnEnable()
     {
         refreshing = true;
-        Resolution current = GameOptions.GetCurrentResolution();
+        // The size in effect, which a change in this session has already set.
+        int width = Screen.width, height = Screen.height;
         int shown = 0;
         List<string> labels = new List<string>();
         resolutions.Clear();
@@ -42,7 +43,7 @@ public class UI_ScreenOptions : UIScreen_Base
             {
                 continue;
             }
-            if (r.width == current.width && r.height == current.height)
+            if (r.width == width && r.height == height)
             {
                 shown = labels.Count;
             }

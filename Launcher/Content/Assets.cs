@@ -119,7 +119,9 @@ namespace Launcher
 			var pickup = Piece<GamePiece_Pickup>("Pickup", PieceType.Unspecified);
 			GamePieceDefinition seeds = Def("Seeds", plants[0], PieceType.Dirt);
 			pickup.itemDefinition = seeds;
-			foreach (string n in new[] { "Egg", "WildCard", "EndlessSeeds" }) Pieces[n].pieceDefinition.inventoryPlacementPieceTypes.Add(PieceType.Dirt);
+			foreach (string n in new[] { "Egg", "WildCard" }) Pieces[n].pieceDefinition.inventoryPlacementPieceTypes.Add(PieceType.Dirt);
+			// Endless seeds go under a plant and grow it.
+			Pieces["EndlessSeeds"].pieceDefinition.inventoryPlacementPieceTypes.Add(PieceType.BulbSeedling);
 			GamePieceDefinition[] boardDefs = defs.ToArray();
 
 			// Meta pieces: the gems (names are their meta inventory save keys), the bulb and its plant.
@@ -206,6 +208,8 @@ namespace Launcher
 				var meta = go.AddComponent<Inventory>();
 				meta.persistInventory = true;
 				go.AddComponent<WorldInteraction>();
+				// Debug builds show the hovered piece's cell, beside the WorldInteraction it reads.
+				if (Debug.isDebugBuild) go.AddComponent<GridDebugGUI>();
 			});
 
 			fade = Build.Prefab("LoadingTransitionCamera", go =>

@@ -5,6 +5,7 @@
 // screens have a raycast-target background that takes the pointer from what is drawn below them: the popups
 // draw in a canvas above the others, the privacy screen in one above those.
 using System.Collections.Generic;
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -234,7 +235,7 @@ namespace Launcher
 			ui.screen_TextOverlay = text;
 			FullScreen(text);
 			text.label = Txt("Text", t);
-			Btn("CloseTextButton", t, text.Dismiss, "OK");
+			Btn("CloseTextButton", t, text.Dismiss, LocalizationManager.GetTermTranslation("OK"));
 
 			var unlock = Screen<UIScreen_UnlockOverlay>(root, "UnlockOverlayScreen", out t);
 			ui.screen_UnlockOverlay = unlock;
@@ -243,7 +244,7 @@ namespace Launcher
 			unlock.contentLabel = Txt("Content", t);
 			unlock.descriptionLabel = Txt("Description", t);
 			unlock.previewRoot = Go("Preview", t).transform;
-			Btn("CloseUnlockButton", t, unlock.Dismiss, "Continue");
+			Btn("CloseUnlockButton", t, unlock.Dismiss, LocalizationManager.GetTermTranslation("CONTINUE"));
 
 			var privacy = Screen<UIScreen_Privacy>(root, "PrivacyScreen", out t, true);
 			ui.screen_privacy = privacy;

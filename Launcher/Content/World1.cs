@@ -1,9 +1,10 @@
 // Scene "World1", the meta world: two NavNodes joined by MetaArrows, the camera rig, and
 //  - StartNode: the board (PointOfInterest_GameBoard "BoardArea" with its world HexGrid of dirt cells, Play
-//    button "BoardPlayButton"; its end-of-round executor unlocks the garden node and the guide creature), the
-//    guide creature "Fen" with its ThoughtBubble, a creature mover, a meta bulb and a meta pattern table;
+//    button "BoardPlayButton"; its end-of-round executor unlocks the garden node and the guide creature, and
+//    says so on the text overlay), the guide creature "Fen" with its ThoughtBubble, a creature mover, a meta bulb
+//    and a meta pattern table;
 //  - NavNode_PathA(1) (the garden): gem planters "GemTable" (PlanterCollectionUnlock "IntroUnlock_AOE", which
-//    unlocks the "Gazebo") and "PatternGemTable" (MetaPatternUnlock), the daily mosaic "MosaicTable"
+//    unlocks the "Gazebo" and shows it on the unlock overlay) and "PatternGemTable" (MetaPatternUnlock), the daily mosaic "MosaicTable"
 //    (PCTriGridUnlock "DailyMosaic"), the camera trigger zone "PlanterZoom", a creature mover and small visuals.
 // Object names follow the game's save keys (scene + name, see SaveGame.SetTutorialSaveKeys).
 using System.Collections.Generic;
@@ -29,8 +30,8 @@ namespace Launcher
 			mwc.myCamera = cam.AddComponent<Camera>();
 			cam.AddComponent<AudioListener>();
 			mwc.targetNode = start;
-			// Debug builds show the frame rate and the hovered piece's cell.
-			if (Debug.isDebugBuild) { cam.AddComponent<FPSCounter>(); cam.AddComponent<GridDebugGUI>(); }
+			// Debug builds show the frame rate (the game object shows the hovered piece's cell).
+			if (Debug.isDebugBuild) cam.AddComponent<FPSCounter>();
 
 			Transform board = Obj("BoardArea", null).transform, park = Obj("GardenArea", null, 40f).transform;
 			Link(start, garden, Obj("ArrowToPathA", board, 9f, 0.5f));
@@ -56,10 +57,13 @@ namespace Launcher
 			poi.playButton = play.gameObject;
 			start.pointsOfInterest.Add(poi);
 			poi.tempEndGameExecutor = Exec(Obj("Board1_Unlock_AOE", board), B.List("Board1Unlock",
+				// The first round's end says that the garden is open.
+				new ActionObject { kind = K.ShowText, text = "GARDEN_PATH_OPEN", conditions = new[] { new ActionObjectCondition { saveKey = "guideCreature", invert = true } } },
 				new ActionObject { kind = K.Unlock, target = garden }, new ActionObject { kind = K.SetSaveInt, text = "guideCreature", value = 1 }));
 
-			// The guide creature; its bubble (which hides itself on waking) shows the energy.
+			// The guide creature, the global object variable "GuideCreature"; its bubble (which hides itself on waking) shows the energy.
 			GameObject fen = Obj("Fen", board, 5f, 0f, -3f);
+			fen.AddComponent<RegisterGameObjectVariable>().variableName = "GuideCreature";
 			GuideCreature creature = poi.gameGuideCreature = fen.AddComponent<GuideCreature>();
 			creature.animator = fen.AddComponent<Animator>();
 			var bubble = Obj("ThoughtBubble", fen.transform, 0f, 3f).AddComponent<ThoughtBubble>();
@@ -71,7 +75,7 @@ namespace Launcher
 			bubble.textureRenderer = Obj("Picture", bubble.mainChild);
 			bubble.zoomAO = B.List("PatternZoom", new ActionObject { kind = K.CameraOverride,
 				cameraParms = new CameraOverrideParms { overrideTime = 1.5f, blendInTime = 0.5f, blendOutTime = 0.5f, activateCinematicMode = false } });
-			ActionObjectList move = B.List("MoveCreature", new ActionObject { kind = K.MoveTo, targetName = "creature", destinationName = "creatureTarget", seconds = 1f });
+			ActionObjectList move = B.List("MoveCreature", new ActionObject { kind = K.MoveTo, targetName = "GuideCreature", destinationName = "creatureTarget", seconds = 1f });
 			Mover("FenSpotBoard", board, 5f, -3f, start, creature, move);
 			Mover("FenSpotGarden", park, 0f, -4f, garden, creature, move);
 
@@ -79,7 +83,8 @@ namespace Launcher
 			GameObject gazebo = Obj("Gazebo", park, 0f, 0f, 5f), model = Obj("GazeboModel", gazebo.transform);
 			model.SetActive(false);
 			var intro = Unlock<PlanterCollectionUnlock>("IntroUnlock_AOE", park, Planter("GemTable", park, -5f, 0f, PieceType.Meta_GemRed, PieceType.Meta_GemRed),
-				B.List("IntroUnlock", new ActionObject { kind = K.Unlock, target = gazebo.AddComponent<UnlockableWorldObject>() }, Show(model)));
+				B.List("IntroUnlock", new ActionObject { kind = K.Unlock, target = gazebo.AddComponent<UnlockableWorldObject>() }, Show(model),
+				new ActionObject { kind = K.ShowUnlock, target = model, text = "UNLOCK_HEADER", argument = "UNLOCK_GAZEBO", description = "UNLOCK_GAZEBO_DESC" }));
 			GameObject reward = Obj("PatternReward", park, 5f, 0f, 2f), mosaicReward = Obj("MosaicReward", park, 0f, 0f, -2f);
 			reward.SetActive(false);
 			mosaicReward.SetActive(false);

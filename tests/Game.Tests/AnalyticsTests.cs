@@ -15,6 +15,7 @@ public class AnalyticsTests
 			.Concat(turns).Concat(new[] { "key Escape", "click FinishGardenButton", "wait 20", "show" }).ToArray());
 
 		string score = GameRun.Last(output, "GameOverScreen:").Split("FinalScore=\"")[1].Split('"')[0];
+		string gems = GameRun.Last(output, "GameOverScreen:").Split("GemCount=\"")[1].Split('"')[0];
 		string[] firebase = File.ReadAllLines(run.Path("analytics-firebase.log")).Select(l => l.Substring(l.IndexOf(' ') + 1)).ToArray();
 		Assert.Equal("SetAnalyticsCollectionEnabled True", firebase[0]);
 		Assert.Contains("SetCurrentScreen Meta Evergarden", firebase);
@@ -31,6 +32,15 @@ public class AnalyticsTests
 		string end = Assert.Single(unity, l => l.StartsWith("event=NewRoundEnd "));
 		Assert.Contains(" Score=" + score + " ", end);
 		Assert.Contains(" TurnsTaken=5 MovesMade=1 ", end);
+		Assert.Contains(" Gems=" + gems + " ", end);
+	}
+
+	[Fact]
+	public void ExitSavesThePlaytimeBeforeTheGameQuits()
+	{
+		var run = new GameRun();
+		run.Play(GameRun.Welcome.Concat(new[] { "click PlayButton", "wait 20", "key Escape", "click PauseExitButton" }).ToArray());
+		Assert.InRange(SaveTests.ReadSave(run).intValues["playtimeSeconds"], 19, 21);
 	}
 
 	// With --fast, time passes only for the commands: typed slowly or read from a file, a round takes as long.

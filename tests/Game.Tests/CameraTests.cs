@@ -41,6 +41,36 @@ public class CameraTests
 	}
 
 	[Fact]
+	public void FreeCameraZoomsWhileFlyingAndGivesTheCameraBackAtItsPlaceOnTheRig()
+	{
+		MetaWorldCamera world = World();
+		Transform cam = world.myCamera.transform;
+		float fov = world.myCamera.fieldOfView;
+		try
+		{
+			CinematicCamera.Toggle();
+			InputFeed.Press(KeyCode.W);
+			InputFeed.Press(KeyCode.X);
+			for (int i = 0; i < 20; i++) Engine.Step(0.1f);
+			Assert.True(Vector3.Distance(cam.position, world.transform.position) > 1f);
+			// Each frame zooms further in from the last.
+			Assert.True(world.myCamera.fieldOfView < 30f, "fov " + world.myCamera.fieldOfView);
+
+			CinematicCamera.Toggle();
+			Engine.Step(0.1f);
+			Engine.Step(0.1f);
+			Assert.Same(world.transform, cam.parent);
+			Assert.Equal(Vector3.zero, cam.localPosition);
+			Assert.Equal(Quaternion.identity, cam.localRotation);
+			Assert.Equal(fov, world.myCamera.fieldOfView, 3);
+		}
+		finally
+		{
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
 	public void HigherPriorityOverrideLeadsAndEachEndsWithItsCallback()
 	{
 		MetaWorldCamera world = World();

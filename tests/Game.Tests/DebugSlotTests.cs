@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class DebugSlotTests
@@ -25,5 +26,17 @@ public class DebugSlotTests
 		Assert.StartsWith("state: Meta", GameRun.Last(shows[4], "state:"));
 		Assert.Contains("[BoardPlayButton]", GameRun.Last(shows[4], "world:"));
 		Assert.Contains("[CheckpointNavNode_PathA(1) off]", shows[4]);
+	}
+
+	[Fact]
+	public void EachDebugSlotLoadShowsThatSlotsOwnInventoryAndEnergy()
+	{
+		// Slot 1: a new player; slot 2: after the unlock-all cheat (energy 30000, three gems).
+		string[] shows = new GameRun(debugBuild: true).Play(GameRun.Welcome.Concat(new[] { "click PlayButton", "wait 4", "key LeftShift+1", "key Escape", "click MainMenuButton", "wait 3",
+			"key L", "key O", "key V", "key E", "click PlayButton", "wait 4", "key LeftShift+2",
+			"key LeftShift+LeftAlt+1", "wait 5", "show", "key LeftShift+LeftAlt+2", "wait 5", "show" }).ToArray()).Split("> show");
+
+		Assert.StartsWith("state: Meta, energy 0, meta inventory: empty", GameRun.Last(shows[1], "state:"));
+		Assert.StartsWith("state: Meta, energy 30000, meta inventory: 0:RedTriGemPickup x3", GameRun.Last(shows[2], "state:"));
 	}
 }

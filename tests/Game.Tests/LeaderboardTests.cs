@@ -82,7 +82,7 @@ public class LeaderboardTests
 		string[] water = { "click BoardPlayButton", "wait 3", "drop PowerupInventory 0 BoardInventory", "click StartRoundButton", "wait 3", "drop 0 Dirt", "wait 1" };
 		int[] annRounds = Tallies(ann.Play(new[] { "key L", "key O", "key V", "key E" }.Concat(start).Concat(water).Concat(new[] { "click GrowButton", "wait 3", "click GrowButton", "wait 3" })
 			.Concat(Finish).Concat(Round).Concat(Finish).ToArray()));
-		string output = tester.Play(RoundTests.StartRound.Concat(Finish).Concat(new[] { "click ModesLeaderboardButton", "wait 1", "show" }).ToArray());
+		string output = tester.Play(RoundTests.StartRound.Concat(Finish).Concat(new[] { "click CloseTextButton", "click ModesLeaderboardButton", "wait 1", "show" }).ToArray());
 		int testerRound = Tallies(output.Substring(0, output.LastIndexOf("> show")))[0];
 
 		// Each user's best round; the store keeps it when a later round is lower. Tester's own start has its own save.

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,12 +9,14 @@ public class OptionsTests
 	{
 		var run = new GameRun();
 		string first = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click OptionsButton", "show",
-			"set SfxVolumeSlider 50", "set MusicVolumeSlider 20", "set QualityDropdown 1", "set ResolutionDropdown 0", "set FullscreenToggle false", "click OptionsBackButton");
+			"set SfxVolumeSlider 50", "set MusicVolumeSlider 20", "set QualityDropdown 1", "set ResolutionDropdown 0", "set FullscreenToggle false", "click OptionsBackButton", "click OptionsButton", "show");
 		string second = run.Play("click OptionsButton", "show");
 
-		Assert.Contains("OptionsScreen: Title=\"Options\" Label=\"1920 x 1080\" FullscreenToggle=on Label=\"Ultra\" SfxVolumeSlider=100 MusicVolumeSlider=100", first);
+		string[] shows = first.Split("> show");
+		Assert.Contains("OptionsScreen: Title=\"Options\" Label=\"1920 x 1080\" FullscreenToggle=on Label=\"Ultra\" SfxVolumeSlider=100 MusicVolumeSlider=100", shows[1]);
+		Assert.Contains("Label=\"1280 x 720\" FullscreenToggle=off", shows[2]);
 		Assert.Contains("Setting quality level: Low", first);
-		var save = (SaveFile)new SaveFileSerializer().Deserialize(File.OpenRead(run.Path("steam/remote/tester/ever_save.bin")), new SaveFile(), typeof(SaveFile));
+		var save = SaveTests.ReadSave(run);
 		Assert.Equal((50, 20, 1), (save.intValues["SoundFX"], save.intValues["Music"], save.intValues["quality"]));
 		Assert.Contains("Setting quality level: Low", second.Substring(0, second.IndexOf("> ")));
 		Assert.Contains("Label=\"1280 x 720\" FullscreenToggle=off Label=\"Low\" SfxVolumeSlider=50 MusicVolumeSlider=20", second);

@@ -29,6 +29,18 @@ public class RecordTests
 	}
 
 	[Fact]
+	public void AnEggThatCrackedBeforeTheQuitHatchesAtTheFirstTurnEndAfterTheResume()
+	{
+		var run = new GameRun();
+		string start = run.Play(RoundTests.StartRound.Concat(new[] { "show", "click GrowButton", "wait 3" }).ToArray());
+		string egg = RoundTests.Board(start).Single(c => c.Value == "Egg").Key;
+		string resumed = run.Play("click PlayButton", "wait 6", "click GrowButton", "wait 3", "show");
+
+		string hatched = RoundTests.Board(resumed)[egg], round = GameRun.Last(resumed, "round:");
+		Assert.True(hatched == "Plant3" || hatched == "" && round.Contains("turns left 4"), hatched + " / " + round);
+	}
+
+	[Fact]
 	public void DebugBuildOverlayListsTheRecordedEvents()
 	{
 		string output = new GameRun(debugBuild: true).Play(RoundTests.StartRound.Concat(new[] { "drag RollingStone Dirt", "wait 1", "show" }).ToArray());

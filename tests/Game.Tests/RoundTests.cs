@@ -39,6 +39,18 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void EndlessSeedsDroppedOnAPlantGoUnderItAndGrowItAfterEachAction()
+	{
+		// The unlock-all cheat fills the powerup inventory; slot 1 is the endless seeds.
+		string[] shows = new GameRun().Play(GameRun.Welcome.Concat(new[] { "key L", "key O", "key V", "key E", "click PlayButton", "wait 4", "click BoardPlayButton", "wait 3",
+			"drop PowerupInventory 1 BoardInventory", "wait 1", "click StartRoundButton", "wait 3", "drop 0 Plant1", "wait 1", "show", "click GrowButton", "wait 3", "show" }).ToArray()).Split("> show");
+		string cell = Board(shows[1]).Single(c => c.Value.StartsWith("EndlessSeeds")).Key;
+
+		Assert.Equal("EndlessSeeds+Plant2", Board(shows[1])[cell]);
+		Assert.Equal("EndlessSeeds+Plant4", Board(shows[2])[cell]);
+	}
+
+	[Fact]
 	public void EndlessSeedsTakeEveryChildOfTheirCell()
 	{
 		InProcess.Game();
