@@ -6,24 +6,23 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// One step of an action list. Its target (and MoveTo's destination) is the object set here, else
-/// the object its name finds among the list's parameters, the owner's named parameters or the
+/// One step of an action list. Its target is the object set here, else the object its name (and
+/// MoveTo's destination is the object its destinationName) finds among the list's parameters, the owner's named parameters or the
 /// global object variables, else the list's owner.
 /// </summary>
 [Serializable]
 public class ActionObject
 {
-	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, SendMessage, CameraOverride, Destroy, ShowText, ShowUnlock }
+	public enum Kind { SetActive, Unlock, SetSaveInt, MoveTo, Wait, CameraOverride, Destroy, ShowText, ShowUnlock }
 
 	public Kind kind;
 	public Object target;
 	public string targetName;
-	public Object destination;
 	public string destinationName;
 	public bool active = true;	// SetActive
 	public float seconds;	// Wait, MoveTo
-	public string text;	// SendMessage method, SetSaveInt key, ShowText term, ShowUnlock header term
-	public string argument;	// optional SendMessage argument, ShowUnlock content term
+	public string text;	// SetSaveInt key, ShowText term, ShowUnlock header term
+	public string argument;	// ShowUnlock content term
 	public string description;	// ShowUnlock description term
 	public int value = 1;	// SetSaveInt
 	public CameraOverrideParms cameraParms = new CameraOverrideParms();	// CameraOverride, looking at the target
@@ -66,7 +65,7 @@ public class ActionObject
 				break;
 			case Kind.MoveTo:
 				Vector3 from = go.transform.position;
-				Transform to = Find(destination, destinationName, owner, parms).transform;
+				Transform to = Find(null, destinationName, owner, parms).transform;
 				for (float t = 0f; !instant && t < seconds; t += Time.deltaTime)
 				{
 					go.transform.position = Vector3.Lerp(from, to.position, t / seconds);
@@ -83,12 +82,6 @@ public class ActionObject
 		{
 			case Kind.Wait:
 				yield return new WaitForSeconds(seconds);
-				break;
-			case Kind.SendMessage:
-				if (string.IsNullOrEmpty(argument))
-					go.SendMessage(text);
-				else
-					go.SendMessage(text, argument);
 				break;
 			case Kind.Destroy:
 				// A piece leaves its grid (a creature digging or flying away); anything else is destroyed.

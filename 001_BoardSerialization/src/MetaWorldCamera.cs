@@ -18,7 +18,6 @@ public class MetaWorldCamera : MonoBehaviour
 	public float travelTime = 1.5f;
 	// The world blur behind overlay screens.
 	public Behaviour blurEffect;
-	public bool blurEnabled;
 
 	public event Action<CameraOverrideInstance> OnCameraOverrideStarted;
 	public event Action<CameraOverrideInstance> OnCameraOverrideBlendOutStart;
@@ -183,7 +182,6 @@ public class MetaWorldCamera : MonoBehaviour
 
 	public void EnableBlur(bool enable)
 	{
-		blurEnabled = enable;
 		if (blurEffect)
 		{
 			blurEffect.enabled = enable;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 /// </summary>
 public class PatternInstance
 {
-    public HexPattern pattern;
     public List<GridCoordAxial> cells = new List<GridCoordAxial>();
     public List<GamePiece> pieces = new List<GamePiece>();
 }

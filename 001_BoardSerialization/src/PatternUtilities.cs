@@ -14,7 +14,6 @@ public static class PatternUtilities
             for (int rot = 0; rot < 6; rot++)
             {
                 found = new PatternInstance();
-                found.pattern = pattern;
                 foreach (HexPattern.Cell cell in pattern.cells)
                 {
                     GridCoordAxial off = cell.offset;

@@ -147,7 +147,6 @@ namespace Launcher
 			d.rabbitChanceMax = d.armadilloChanceMax = 0.5f;
 			d.rabbitPostSpawnResetChance = d.armadilloPostSpawnResetChance = 0.05f;
 			d.armadilloStartRound = 3;
-			d.rewardPossibilities = new[] { new RewardPossibility { type = GamePiece_Egg.RewardType.ItemDefinition, itemDefinition = seeds } };
 			d.gameStartPieces = new[] { StartPiece("Plant1", 2), StartPiece("RollingStone", 1), StartPiece("Rock", 1), StartPiece("Pickup", 1), StartPiece("Egg", 1), StartPiece("Monolith1", 2) };
 			d.dailyRewardPieces = new[] { StartPiece("WildCard", 1) };
 			d.rewardItem = Gems[0];

@@ -10,8 +10,8 @@ public class AnalyticsTests
 		var run = new GameRun();
 		// Five turns; an egg's extra turn leaves the round to be finished from the pause screen.
 		var turns = Enumerable.Repeat(new[] { "click GrowButton", "wait 3" }, 5).SelectMany(c => c);
-		string output = run.Play(new[] { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
-			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3", "drag RollingStone Dirt", "wait 1" }
+		string output = run.Play(GameRun.Welcome.Concat(new[] { "key L", "key O", "key V", "key E",
+			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3", "drag RollingStone Dirt", "wait 1" })
 			.Concat(turns).Concat(new[] { "key Escape", "click FinishGardenButton", "wait 20", "show" }).ToArray());
 
 		string score = GameRun.Last(output, "GameOverScreen:").Split("FinalScore=\"")[1].Split('"')[0];
@@ -39,7 +39,7 @@ public class AnalyticsTests
 	public void ExitSavesThePlaytimeBeforeTheGameQuits()
 	{
 		var run = new GameRun();
-		run.Play(GameRun.Welcome.Concat(new[] { "click PlayButton", "wait 20", "key Escape", "click PauseExitButton" }).ToArray());
+		run.Play(GameRun.Welcome, "click PlayButton", "wait 20", "key Escape", "click PauseExitButton");
 		Assert.InRange(SaveTests.ReadSave(run).intValues["playtimeSeconds"], 19, 21);
 	}
 

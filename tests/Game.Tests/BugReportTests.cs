@@ -8,7 +8,7 @@ public class BugReportTests
 	public void ReportFromThePauseScreenBecomesATrackerCardWithLogSaveInfoAndScreenshot()
 	{
 		var run = new GameRun();
-		string output = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
+		string output = run.Play(GameRun.Welcome, "click PlayButton", "wait 4",
 			"click PauseButton", "click BugReportButton", "type BugTitle Stone stuck", "type BugDescription The stone does not roll",
 			"type BugEmail tester@example.com", "set BugCategory 2", "click SubmitBugReportButton", "wait 8", "show",
 			"click SubmitBugReportButton", "show");

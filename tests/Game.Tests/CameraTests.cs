@@ -7,7 +7,7 @@ public class CameraTests
 	public void TriggerZoomEndsOnBackAndTheFreeCameraHandsTheWorldCameraBack()
 	{
 		var run = new GameRun();
-		string output = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
+		string output = run.Play(GameRun.Welcome, "key L", "key O", "key V", "key E",
 			"click PlayButton", "wait 4", "click ArrowToPathA", "wait 3", "click PlanterZoom", "wait 2", "show",
 			"click ZoomBackButton", "wait 2", "show", "key LeftShift+RightShift", "wait 1", "show", "key LeftShift+RightShift", "wait 1", "show",
 			"click ArrowToStart", "wait 3", "click BoardPlayButton", "wait 3", "show");

@@ -8,7 +8,7 @@ public class DebugSlotTests
 	public void DebugSlotLoadAndMainMenuResetTheGameBackToTheBoard()
 	{
 		var run = new GameRun(debugBuild: true);
-		string output = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
+		string output = run.Play(GameRun.Welcome, "click PlayButton", "wait 4",
 			"key LeftShift+1",
 			"click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 2", "key Escape", "click FinishGardenButton", "wait 12", "click ContinueButton", "wait 3", "show",
 			"key LeftShift+LeftAlt+1", "wait 5", "show",
@@ -32,9 +32,9 @@ public class DebugSlotTests
 	public void EachDebugSlotLoadShowsThatSlotsOwnInventoryAndEnergy()
 	{
 		// Slot 1: a new player; slot 2: after the unlock-all cheat (energy 30000, three gems).
-		string[] shows = new GameRun(debugBuild: true).Play(GameRun.Welcome.Concat(new[] { "click PlayButton", "wait 4", "key LeftShift+1", "key Escape", "click MainMenuButton", "wait 3",
+		string[] shows = new GameRun(debugBuild: true).Play(GameRun.Welcome, new[] { "click PlayButton", "wait 4", "key LeftShift+1", "key Escape", "click MainMenuButton", "wait 3",
 			"key L", "key O", "key V", "key E", "click PlayButton", "wait 4", "key LeftShift+2",
-			"key LeftShift+LeftAlt+1", "wait 5", "show", "key LeftShift+LeftAlt+2", "wait 5", "show" }).ToArray()).Split("> show");
+			"key LeftShift+LeftAlt+1", "wait 5", "show", "key LeftShift+LeftAlt+2", "wait 5", "show" }).Split("> show");
 
 		Assert.StartsWith("state: Meta, energy 0, meta inventory: empty", GameRun.Last(shows[1], "state:"));
 		Assert.StartsWith("state: Meta, energy 30000, meta inventory: 0:RedTriGemPickup x3", GameRun.Last(shows[2], "state:"));

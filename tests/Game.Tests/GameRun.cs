@@ -39,6 +39,12 @@ public sealed class GameRun
 		return Run(script, null);
 	}
 
+	/// <summary>Runs the first steps, then the commands (then quit).</summary>
+	public string Play(string[] first, params string[] commands)
+	{
+		return Play(first.Concat(commands).ToArray());
+	}
+
 	/// <summary>Types the commands (then quit) on standard input, one every pauseMs, as a player at the console.</summary>
 	public string Type(int pauseMs, params string[] commands)
 	{

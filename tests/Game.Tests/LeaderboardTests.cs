@@ -7,7 +7,7 @@ public class LeaderboardTests
 {
 	static string Open(GameRun run, params string[] more)
 	{
-		return run.Play(new[] { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click LeaderboardButton", "wait 1", "show" }.Concat(more).ToArray());
+		return run.Play(GameRun.Welcome, new[] { "click LeaderboardButton", "wait 1", "show" }.Concat(more).ToArray());
 	}
 
 	static string Rows(string output, int show)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -62,9 +63,9 @@ public class MetaWorldTests
 		spot.transform.position = new Vector3(3f, 0f, 0f);
 		Engine.Step(0.1f);
 		var move = ScriptableObject.CreateInstance<ActionObjectList>();
-		move.actions.Add(new ActionObject { kind = ActionObject.Kind.MoveTo, targetName = "GuideCreature", destination = spot });
+		move.actions.Add(new ActionObject { kind = ActionObject.Kind.MoveTo, targetName = "GuideCreature", destinationName = "creatureTarget" });
 
-		ActionObjectEngine.Instance().ExecuteAOL(move, null);
+		ActionObjectEngine.Instance().ExecuteAOL(move, null, new List<ActionObjectParameter> { new ActionObjectParameter { name = "creatureTarget", parm = spot } });
 		Engine.Step(0.1f);
 
 		Assert.Equal(spot.transform.position, fen.transform.position);

@@ -8,7 +8,7 @@ public class OptionsTests
 	public void OptionsAreSavedAndReadAgainOnTheNextStart()
 	{
 		var run = new GameRun();
-		string first = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click OptionsButton", "show",
+		string first = run.Play(GameRun.Welcome, "click OptionsButton", "show",
 			"set SfxVolumeSlider 50", "set MusicVolumeSlider 20", "set QualityDropdown 1", "set ResolutionDropdown 0", "set FullscreenToggle false", "click OptionsBackButton", "click OptionsButton", "show");
 		string second = run.Play("click OptionsButton", "show");
 

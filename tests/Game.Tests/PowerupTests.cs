@@ -6,7 +6,7 @@ public class PowerupTests
 	[Fact]
 	public void ChosenPowerupsGoIntoTheRoundAndTheDemoLimitOpensTheUpgradePrompt()
 	{
-		string[] shows = new GameRun(debugBuild: true).Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click UnlockAllButton", "wait 1", "click PlayButton", "wait 4",
+		string[] shows = new GameRun(debugBuild: true).Play(GameRun.Welcome, "click UnlockAllButton", "wait 1", "click PlayButton", "wait 4",
 			"click BoardPlayButton", "wait 3", "show", "drop PowerupInventory 0 BoardInventory", "wait 1", "show", "drop PowerupInventory 1 BoardInventory", "wait 1", "show",
 			"click FullSkipUpgradeButton", "wait 1", "show", "click StartRoundButton", "wait 3", "show").Split("> show");
 
@@ -20,17 +20,6 @@ public class PowerupTests
 		Assert.Equal("inventory: 0:Water x1", GameRun.Last(shows[4], "inventory:"));
 		Assert.StartsWith("state: Playing", GameRun.Last(shows[5], "state:"));
 		Assert.Equal("inventory: 0:Water x2", GameRun.Last(shows[5], "inventory:"));
-	}
-
-	[Fact]
-	public void SetEnergyIsWhatGetEnergyReturnsAndIsSaved()
-	{
-		GardenGame game = InProcess.Game();
-		game.SetEnergy(42);
-		game.SetEnergy(7, true, false);
-
-		Assert.Equal(7, game.GetEnergy());
-		Assert.Equal(42, SaveGame.GetInt("fenEnergy", 0));
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 public class RoundTests
 {
-	public static readonly string[] StartRound = { "click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3" };
+	public static readonly string[] StartRound = GameRun.Welcome.Concat(new[] { "click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3" }).ToArray();
 
 	// The board of a show output: cell -> stack ("" for an empty cell).
 	public static Dictionary<string, string> Board(string show)
@@ -42,8 +42,8 @@ public class RoundTests
 	public void EndlessSeedsDroppedOnAPlantGoUnderItAndGrowItAfterEachAction()
 	{
 		// The unlock-all cheat fills the powerup inventory; slot 1 is the endless seeds.
-		string[] shows = new GameRun().Play(GameRun.Welcome.Concat(new[] { "key L", "key O", "key V", "key E", "click PlayButton", "wait 4", "click BoardPlayButton", "wait 3",
-			"drop PowerupInventory 1 BoardInventory", "wait 1", "click StartRoundButton", "wait 3", "drop 0 Plant1", "wait 1", "show", "click GrowButton", "wait 3", "show" }).ToArray()).Split("> show");
+		string[] shows = new GameRun().Play(GameRun.Welcome, new[] { "key L", "key O", "key V", "key E", "click PlayButton", "wait 4", "click BoardPlayButton", "wait 3",
+			"drop PowerupInventory 1 BoardInventory", "wait 1", "click StartRoundButton", "wait 3", "drop 0 Plant1", "wait 1", "show", "click GrowButton", "wait 3", "show" }).Split("> show");
 		string cell = Board(shows[1]).Single(c => c.Value.StartsWith("EndlessSeeds")).Key;
 
 		Assert.Equal("EndlessSeeds+Plant2", Board(shows[1])[cell]);

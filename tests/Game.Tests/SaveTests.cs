@@ -15,7 +15,7 @@ public class SaveTests
 	public void ProgressIsSavedAndTheNextStartLoadsIt()
 	{
 		var run = new GameRun();
-		run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4");
+		run.Play(GameRun.Welcome, "click PlayButton", "wait 4");
 		SaveFile save = ReadSave(run);
 		Assert.Equal(1, save.intValues["PrivacyPolicy"]);
 		Assert.NotEmpty(save.stringValues["LastLoadedVersion"]);

@@ -9,7 +9,7 @@ public class UpgradeTests
 	public void DemoLimitOffersTheUpgradeWhosePurchaseStaysUnpaidWhileTheAdKeepsThePowerup()
 	{
 		var run = new GameRun();
-		string output = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
+		string output = run.Play(GameRun.Welcome, "key L", "key O", "key V", "key E",
 			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3",
 			"drop PowerupInventory 0 BoardInventory", "drop PowerupInventory 1 BoardInventory", "wait 1", "click StartRoundButton", "show",
 			"click FullBuyButton", "wait 1", "show", "click FullWatchAdButton", "wait 5", "show");
@@ -40,7 +40,7 @@ public class UpgradeTests
 	{
 		var run = new GameRun();
 		run.Settings["GARDEN_OFFLINE"] = "1";
-		string[] shows = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "key L", "key O", "key V", "key E",
+		string[] shows = run.Play(GameRun.Welcome, "key L", "key O", "key V", "key E",
 			"click PlayButton", "wait 4", "click BoardPlayButton", "wait 3", "drop PowerupInventory 0 BoardInventory", "drop PowerupInventory 1 BoardInventory",
 			"wait 1", "click FullBuyButton", "show", "click DialogOkButton", "click FullWatchAdButton", "wait 2", "show", "wait 29", "show").Split("\nstate: ");
 

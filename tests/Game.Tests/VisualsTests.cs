@@ -7,7 +7,7 @@ public class VisualsTests
 	public void DebugOverlaysShowTheFrameRateAndTheHoveredPiecesCell()
 	{
 		var run = new GameRun(debugBuild: true);
-		string output = run.Play("click AcceptPrivacyButton", "click ClosePatchNotesButton", "click PlayButton", "wait 4",
+		string output = run.Play(GameRun.Welcome, "click PlayButton", "wait 4",
 			"click BoardPlayButton", "wait 3", "click StartRoundButton", "wait 3", "drag Rock Rock", "wait 1", "show");
 
 		string gui = GameRun.Last(output, "gui:");

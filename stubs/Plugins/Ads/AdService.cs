@@ -8,7 +8,7 @@ namespace Ads
     public static class AdService
     {
         /// <summary>How long an ad "plays", in real-time seconds counted on the engine's frames.</summary>
-        public static float AdLength = 3f;
+        public const float AdLength = 3f;
 
         class Runner : MonoBehaviour { }
         static Runner runner;

@@ -93,7 +93,6 @@ namespace Rewired
         }
 
         public bool GetButtonDown(string action) { return Any(Find(action), Input.GetKeyDown); }
-        public bool GetButton(string action) { return GetAxisRaw(action) != 0; }
 
         public float GetAxis(string action) { return GetAxisRaw(action); }
 

@@ -35,11 +35,6 @@ namespace SRDebugger.Services
         public LogType LogType;
     }
 
-    public interface IConsoleService
-    {
-        IReadOnlyList<ConsoleEntry> Entries { get; }
-    }
-
     public interface ISystemInformationService
     {
         Dictionary<string, Dictionary<string, object>> CreateReport(bool includePrivate = false);
@@ -54,7 +49,7 @@ namespace SRDebugger.Internal
     }
 
     /// <summary>Keeps the last 2000 lines raised by Application.logMessageReceived.</summary>
-    public class ConsoleService : IConsoleService, IReadOnlyList<ConsoleEntry>
+    public class ConsoleService : IReadOnlyList<ConsoleEntry>
     {
         readonly List<ConsoleEntry> entries = new List<ConsoleEntry>();
         bool attached;
@@ -89,7 +84,6 @@ namespace SRF.Service
         static readonly Dictionary<Type, object> services = new Dictionary<Type, object>
         {
             [typeof(ISystemInformationService)] = new SystemInformationService(),
-            [typeof(IConsoleService)] = SRDebugger.Internal.Service.Console,
         };
 
         public static T GetService<T>() where T : class

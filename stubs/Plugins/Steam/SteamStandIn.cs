@@ -43,7 +43,7 @@ namespace Steamworks
         }
 
         /// <summary>For tests only: marks the app as owned (or not).</summary>
-        public static void SetOwnedForTest(bool isOwned) { owned = isOwned; }
+        internal static void SetOwnedForTest(bool isOwned) { owned = isOwned; }
 
         public static bool IsAppOwned() { return owned; }
         public static string GetPriceString() { return "$9.99"; }

@@ -1,9 +1,7 @@
 // Stand-in for the Trello client of the bug reporter: a tracker kept in folders (board/list/card) on disk.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 namespace Trello
@@ -22,18 +20,11 @@ namespace Trello
     {
         readonly string root;
         string board, list;
-        List<string> boards, lists;
 
         public Trello(string key, string token)
         {
             root = Environment.GetEnvironmentVariable("GARDEN_TRACKER_PATH");
             if (string.IsNullOrEmpty(root)) root = Path.Combine(Application.persistentDataPath, "tracker");
-        }
-
-        static List<string> Folders(string dir)
-        {
-            Directory.CreateDirectory(dir);
-            return Directory.GetDirectories(dir).Select(Path.GetFileName).OrderBy(n => n).ToList();
         }
 
         static string Pick(string parent, string name)
@@ -45,9 +36,9 @@ namespace Trello
             return dir;
         }
 
-        public IEnumerator populateBoards() { boards = Folders(root); yield break; }
+        public IEnumerator populateBoards() { Directory.CreateDirectory(root); yield break; }
         public void setCurrentBoard(string name) { board = Pick(root, name); }
-        public IEnumerator populateLists() { lists = Folders(board ?? root); yield break; }
+        public IEnumerator populateLists() { Directory.CreateDirectory(board ?? root); yield break; }
         public void setCurrentList(string name) { list = Pick(board ?? root, name); }
         public TrelloCard newCard() { return new TrelloCard(); }
 
