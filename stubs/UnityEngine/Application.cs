@@ -1,9 +1,8 @@
-// Unity engine stand-in: Debug, Application, PlayerPrefs, Screen, Cursor, QualitySettings, SystemInfo, Resources.
+// Unity engine stand-in: Debug, Application, PlayerPrefs, Screen, Cursor, QualitySettings, Resources.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text;
 
 namespace UnityEngine
@@ -17,8 +16,6 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return Engine.DebugBuild; } }
 		public static void Log(object message) { Write(LogType.Log, message, null); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message, null); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
-		public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, null); }
 		public static void LogError(object message) { Write(LogType.Error, message, null); }
@@ -31,11 +28,8 @@ namespace UnityEngine
 		static void Write(LogType type, object message, string trace)
 		{
 			string text = message == null ? "Null" : message.ToString();
-			if (Engine.LogToConsole)
-			{
-				string prefix = type == LogType.Warning ? "Warning: " : type == LogType.Log ? "" : type == LogType.Exception ? "Exception: " : "Error: ";
-				Console.Out.WriteLine(prefix + text);
-			}
+			string prefix = type == LogType.Warning ? "Warning: " : type == LogType.Log ? "" : type == LogType.Exception ? "Exception: " : "Error: ";
+			Console.Out.WriteLine(prefix + text);
 			if (Application.Listening) Application.RaiseLog(text, trace ?? new StackTrace(2, true).ToString(), type);
 		}
 	}
@@ -88,14 +82,7 @@ namespace UnityEngine
 		static T Get<T>(string key, T def) { return Data.TryGetValue(key, out object v) && v is T t ? t : def; }
 		static void Set(string key, object v) { Data[key] = v; s_dirty = true; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Data.Remove(key)) s_dirty = true; }
-		public static void DeleteAll() { Data.Clear(); s_dirty = true; }
 		public static void Save()
 		{
 			if (s_data == null || !s_dirty) return;
@@ -147,23 +134,6 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = Mathf.Clamp(index, 0, names.Length - 1); }
 		internal static void Reset() { s_level = 5; vSyncCount = 1; }
-	}
-
-	public static class SystemInfo
-	{
-		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceModel
-		{
-			get
-			{
-				try { return File.ReadAllText("/sys/class/dmi/id/product_name").Trim(); }
-				catch (Exception) { return RuntimeInformation.OSArchitecture.ToString(); }
-			}
-		}
-		public static string graphicsDeviceName { get { return "Null Device"; } }
 	}
 
 	public static class Resources

@@ -1,7 +1,7 @@
 // Unity engine stand-in: the host API (not part of Unity) and the frame loop.
 //
 // Engine.Step(dt)          runs one frame: Time advances, Start for new components, Update, coroutines,
-//                          Invoke calls, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene loads.
+//                          LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene loads.
 // Engine.Reset(keep)       destroys everything (with OnDisable/OnDestroy), clears time, input, scenes,
 //                          PlayerPrefs cache (saved first) and other stand-in state; keep=false also forgets
 //                          registered scenes and resources. The host settings below are kept.
@@ -12,15 +12,14 @@
 // Engine.RegisterResource  path -> asset for Resources.Load.
 // (authoring)              UnityEvent listeners added inside CreatePrefab/AssetScope/a scene builder are
 //                          persistent: Instantiate copies them onto the clone (see Events.cs).
-// Engine.GuiLines          texts drawn by GUI/GUILayout in the last OnGUI pass; Engine.ClickGui(text) makes the
-//                          next GUI.Button/GUILayout.Button with that text return true.
+// Engine.GuiLines          texts drawn by GUILayout in the last OnGUI pass; Engine.ClickGui(text) makes the
+//                          next GUILayout.Button with that text return true.
 // Engine.CoveredBy(go)     the full-screen raycast target drawn above a UI object that takes the pointer
 //                          from it (null: none; see Raycast in UI.cs).
 // Engine.QuitRequested     set by Application.Quit() (OnApplicationQuit is sent at the end of that frame).
 // Engine.DebugBuild        Debug.isDebugBuild (env GARDEN_DEBUG_BUILD "1"/"true").
 // Engine.DataPath          Application.persistentDataPath (env GARDEN_DATA_PATH, default ~/.garden-data).
 // Engine.Reachability      Application.internetReachability (default NotReachable).
-// Engine.LogToConsole      echo Debug.Log* lines to standard output (default true).
 // Application.version      env GARDEN_VERSION (default "1.0.0").
 // InputFeed (Input.cs)     keys, mouse position and buttons fed by the host between frames.
 using System;
@@ -36,7 +35,6 @@ namespace UnityEngine
 	{
 		public static bool QuitRequested { get; internal set; }
 		public static bool DebugBuild = EnvFlag("GARDEN_DEBUG_BUILD");
-		public static bool LogToConsole = true;
 		public static NetworkReachability Reachability = NetworkReachability.NotReachable;
 		static string s_dataPath;
 		public static string DataPath
@@ -64,7 +62,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_startQueue = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_routines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
-		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<List<GameObject>> s_defer = new List<List<GameObject>>();
 		static readonly Dictionary<string, Action> s_sceneBuilders = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -79,7 +76,6 @@ namespace UnityEngine
 		public static void ClickGui(string text) { s_guiClicks.Add(text); }
 		public static GameObject CoveredBy(GameObject ui) { return UI.Raycast.Cover(ui); }
 
-		class Invocation { public MonoBehaviour owner; public string method; public double time; public float rate; }
 		class PendingLoad { public string name; public LoadSceneMode mode; public AsyncOperation op; public int frame; }
 
 		static Engine() { NewScene(""); }
@@ -112,7 +108,6 @@ namespace UnityEngine
 			RunStarts();
 			RunMessage("Update");
 			RunRoutines(false);
-			RunInvokes();
 			RunMessage("LateUpdate");
 			s_guiLines.Clear();
 			GUI.BeginPass();
@@ -121,7 +116,6 @@ namespace UnityEngine
 			RunRoutines(true);
 			RunDestroys();
 			RunLoads();
-			InputFeed.EndFrame();
 			if (QuitRequested && !s_quitSent)
 			{
 				s_quitSent = true;
@@ -139,7 +133,7 @@ namespace UnityEngine
 				if (go && go.m_tr.m_parent == null)
 					try { DestroyNow(go); } catch (Exception e) { Debug.LogException(e); }
 			s_objects.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_routines.Clear();
-			s_destroyQueue.Clear(); s_invokes.Clear(); s_defer.Clear(); s_loads.Clear(); s_scenes.Clear();
+			s_destroyQueue.Clear(); s_defer.Clear(); s_loads.Clear(); s_scenes.Clear();
 			s_guiLines.Clear(); s_guiClicks.Clear();
 			s_ddol = s_building = null;
 			s_assetDepth = 0;
@@ -294,7 +288,6 @@ namespace UnityEngine
 			mb.m_dying = true;
 			if (mb.m_on) { mb.m_on = false; Call(mb, "OnDisable"); }
 			mb.StopAllCoroutines();
-			s_invokes.RemoveAll(i => i.owner == (object)mb);
 			if (mb.m_awoken) Call(mb, "OnDestroy");
 			mb.m_destroyed = true;
 		}
@@ -374,7 +367,7 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- coroutines and invokes ----
+		// ---- coroutines ----
 		static void RunRoutines(bool endOfFrame)
 		{
 			s_pass++;
@@ -391,30 +384,6 @@ namespace UnityEngine
 					default: ready = false; break;
 				}
 				if (ready) co.Advance();
-			}
-		}
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
-		{
-			s_invokes.Add(new Invocation { owner = owner, method = method, time = Time.s_time + Math.Max(0f, delay), rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		static void RunInvokes()
-		{
-			foreach (Invocation inv in s_invokes.ToArray())
-			{
-				if (inv.time > Time.s_time + 1e-6 || !s_invokes.Contains(inv)) continue;
-				if (inv.rate > 0) inv.time += inv.rate; else s_invokes.Remove(inv);
-				if (!inv.owner) { s_invokes.Remove(inv); continue; }
-				MethodInfo m = FindMethod(inv.owner.GetType(), inv.method, 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
-				else Invoke(m, inv.owner, null);
 			}
 		}
 

@@ -1,5 +1,5 @@
 // Unity engine stand-in: immediate-mode GUI. Each drawn text goes to Engine.GuiLines for the frame;
-// GUI.Button/GUILayout.Button return true once for a text the host clicked with Engine.ClickGui.
+// GUILayout.Button returns true once for a text the host clicked with Engine.ClickGui.
 
 namespace UnityEngine
 {
@@ -21,35 +21,16 @@ namespace UnityEngine
 			Engine.s_guiClicks.RemoveAt(i);
 			return true;
 		}
-		internal static bool Toggled(bool value, string text)
-		{
-			Add(value ? "[x] " : "[ ] ", text);
-			int i = Engine.s_guiClicks.IndexOf(text);
-			if (i < 0) return value;
-			Engine.s_guiClicks.RemoveAt(i);
-			return !value;
-		}
-		public static void Label(Rect position, string text) { Add("", text); }
-		public static void Box(Rect position, string text) { Add("[box] ", text); }
-		public static bool Button(Rect position, string text) { return Clicked(text); }
-		public static string TextField(Rect position, string text) { Add("[field] ", text); return text; }
-		public static bool Toggle(Rect position, bool value, string text) { return Toggled(value, text); }
 	}
 
 	public static class GUILayout
 	{
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Add("", text); }
-		public static void Box(string text, params GUILayoutOption[] options) { GUI.Add("[box] ", text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
-		public static string TextField(string text, params GUILayoutOption[] options) { GUI.Add("[field] ", text); return text; }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Toggled(value, text); }
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void Space(float pixels) { }
 	}
 
 	public static class GUIUtility

@@ -56,11 +56,6 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: '" + type.Name + "' is not a component type.");
 				return null;
 			}
-			if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
-			{
-				Debug.LogWarning("Can't add component '" + type.Name + "' to " + m_name + " because it already has one.");
-				return null;
-			}
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
@@ -116,7 +111,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
-		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive)
 		{
 			for (Transform t = m_tr; t != null; t = t.m_parent)
@@ -126,14 +120,6 @@ namespace UnityEngine
 					if (c != null) return c;
 				}
 			return default;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (Transform t = m_tr; t != null; t = t.m_parent)
-				if (includeInactive || t.m_go.activeInHierarchy)
-					foreach (Component c in t.m_go.m_comps) if (!c.m_destroyed && c is T x) l.Add(x);
-			return l.ToArray();
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -174,20 +160,10 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return m_go.CompareTag(tag); }
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(false); }
-		public T GetComponentInParent<T>(bool includeInactive) { return m_go.GetComponentInParent<T>(includeInactive); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_go.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

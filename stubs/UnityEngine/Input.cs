@@ -1,8 +1,8 @@
 // Unity engine stand-in: Input read by the game, KeyCode, and InputFeed, the host's side (not part of Unity).
 //
-// InputFeed.Press/Release/Tap(KeyCode), PressMouse/ReleaseMouse/ClickMouse(button), MousePosition:
+// InputFeed.Press/Release(KeyCode), PressMouse/ReleaseMouse(button), MousePosition:
 // changes made between frames show up in the next Engine.Step; GetKeyDown/GetKeyUp (and the mouse
-// equivalents) are true for exactly that frame. A Tap is held for one frame, then released.
+// equivalents) are true for exactly that frame.
 using System;
 using System.Collections.Generic;
 
@@ -62,39 +62,29 @@ namespace UnityEngine
 	public static class InputFeed
 	{
 		internal static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_nextDown = new HashSet<KeyCode>(), s_nextUp = new HashSet<KeyCode>(), s_releaseAfter = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_nextDown = new HashSet<KeyCode>(), s_nextUp = new HashSet<KeyCode>();
 		internal static Vector3 s_mouse;
 
 		public static Vector3 MousePosition { get { return s_mouse; } set { s_mouse = value; } }
 		public static void Press(KeyCode key)
 		{
-			s_releaseAfter.Remove(key);
 			if (s_held.Add(key)) s_nextDown.Add(key);
 		}
 		public static void Release(KeyCode key)
 		{
-			if (!s_held.Contains(key)) return;
-			if (s_nextDown.Contains(key)) s_releaseAfter.Add(key);
-			else { s_held.Remove(key); s_nextUp.Add(key); }
+			if (s_held.Remove(key)) s_nextUp.Add(key);
 		}
-		public static void Tap(KeyCode key) { Press(key); Release(key); }
 		public static void PressMouse(int button) { Press(KeyCode.Mouse0 + button); }
 		public static void ReleaseMouse(int button) { Release(KeyCode.Mouse0 + button); }
-		public static void ClickMouse(int button) { Tap(KeyCode.Mouse0 + button); }
 
 		internal static void BeginFrame()
 		{
 			s_down.Clear(); s_down.UnionWith(s_nextDown); s_nextDown.Clear();
 			s_up.Clear(); s_up.UnionWith(s_nextUp); s_nextUp.Clear();
 		}
-		internal static void EndFrame()
-		{
-			foreach (KeyCode k in s_releaseAfter) { s_held.Remove(k); s_nextUp.Add(k); }
-			s_releaseAfter.Clear();
-		}
 		internal static void Reset()
 		{
-			s_held.Clear(); s_down.Clear(); s_up.Clear(); s_nextDown.Clear(); s_nextUp.Clear(); s_releaseAfter.Clear();
+			s_held.Clear(); s_down.Clear(); s_up.Clear(); s_nextDown.Clear(); s_nextUp.Clear();
 			s_mouse = Vector3.zero;
 			Input.multiTouchEnabled = true;
 		}

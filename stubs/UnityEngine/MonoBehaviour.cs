@@ -1,4 +1,4 @@
-// Unity engine stand-in: MonoBehaviour (coroutines, Invoke), Coroutine, yield instructions, AsyncOperation.
+// Unity engine stand-in: MonoBehaviour (coroutines), Coroutine, yield instructions, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,13 +46,6 @@ namespace UnityEngine
 			foreach (Coroutine c in Engine.s_routines.ToArray())
 				if (!c.m_done && c.m_owner == this && match(c)) c.Finish();
 		}
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, Math.Max(repeatRate, 1e-4f)); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 
 	public class YieldInstruction { }

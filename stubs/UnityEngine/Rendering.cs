@@ -1,4 +1,4 @@
-// Unity engine stand-in: cameras, lights, renderers, materials, textures (PNG encoding), sprites, animators,
+// Unity engine stand-in: cameras, lights, renderers, materials, textures (PNG encoding), animators,
 // particles, colliders. Nothing is drawn: components keep the state the game sets and reads.
 using System;
 using System.Collections.Generic;
@@ -94,10 +94,8 @@ namespace UnityEngine
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 	}
 	public sealed class LineRenderer : Renderer
@@ -115,23 +113,11 @@ namespace UnityEngine
 	}
 
 	public sealed class Mesh : Object { }
-	public sealed class MeshFilter : Component
-	{
-		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-	}
 
 	public sealed class Shader : Object
 	{
-		static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
-		internal static readonly List<string> s_names = new List<string>();
 		Shader() { }
 		public static Shader Find(string name) { return new Shader { m_name = name }; }
-		public static int PropertyToID(string name)
-		{
-			if (!s_ids.TryGetValue(name, out int id)) { id = s_names.Count; s_names.Add(name); s_ids[name] = id; }
-			return id;
-		}
 	}
 
 	public class Material : Object
@@ -150,10 +136,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get(name, 0f); }
 		public void SetTexture(string name, Texture value) { m_props[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetColor(int id, Color value) { SetColor(Shader.s_names[id], value); }
-		public Color GetColor(int id) { return GetColor(Shader.s_names[id]); }
-		public void SetFloat(int id, float value) { SetFloat(Shader.s_names[id], value); }
-		public float GetFloat(int id) { return GetFloat(Shader.s_names[id]); }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -172,14 +154,9 @@ namespace UnityEngine
 	public sealed class Texture2D : Texture
 	{
 		readonly TextureFormat m_format;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : base(width, height) { m_format = textureFormat; }
-		public TextureFormat format { get { return m_format; } }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_w && y < m_h) m_px[y * m_w + x] = color; }
-		public Color GetPixel(int x, int y) { return m_px[Mathf.Clamp(y, 0, m_h - 1) * m_w + Mathf.Clamp(x, 0, m_w - 1)]; }
-		public void SetPixels(Color[] colors) { for (int i = 0; i < m_px.Length && i < colors.Length; i++) m_px[i] = colors[i]; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		// Copies from RenderTexture.active; the screen (no active target) reads as opaque black.
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -262,30 +239,14 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Sprite : Object
-	{
-		Sprite() { }
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot }; }
-	}
-
 	public sealed class Animator : Behaviour
 	{
 		Dictionary<string, object> m_params = new Dictionary<string, object>();
-		internal string currentState = "";
-		T Get<T>(string n) { return m_params.TryGetValue(n, out object v) && v is T t ? t : default; }
 		public void SetBool(string name, bool value) { m_params[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetTrigger(string name) { m_params[name] = true; }
 		public void ResetTrigger(string name) { m_params[name] = false; }
 		public void SetInteger(string name, int value) { m_params[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetFloat(string name, float value) { m_params[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
-		public void Play(string stateName) { currentState = stateName; }
-		public void Play(string stateName, int layer) { currentState = stateName; }
 	}
 
 	public sealed class ParticleSystem : Component
@@ -319,21 +280,6 @@ namespace UnityEngine
 				far = Math.Min(far, Math.Max(a, b));
 			}
 			return near <= far ? near : -1f;
-		}
-	}
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		internal override float Hit(Ray r)
-		{
-			Vector3 s = transform.lossyScale, c = transform.TransformPoint(center);
-			float rad = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-			Vector3 oc = r.origin - c;
-			float b = Vector3.Dot(oc, r.direction), disc = b * b - (oc.sqrMagnitude - rad * rad);
-			if (disc < 0) return -1f;
-			float t = -b - (float)Math.Sqrt(disc);
-			return t >= 0 ? t : oc.sqrMagnitude <= rad * rad ? 0f : -1f;
 		}
 	}
 

@@ -53,10 +53,6 @@ namespace UnityEngine.EventSystems
 	}
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -79,7 +75,6 @@ namespace UnityEngine.UI
 	}
 	public class Image : MaskableGraphic
 	{
-		public Sprite sprite { get; set; }
 		public float fillAmount { get; set; } = 1f;
 	}
 	public class RawImage : MaskableGraphic
@@ -149,9 +144,7 @@ namespace UnityEngine.UI
 		{
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
-			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 		int m_Value;
