@@ -16,9 +16,9 @@ using Xunit;
 public sealed class GameRun
 {
 	public readonly string DataPath = Directory.CreateTempSubdirectory("garden-test").FullName;
-	/// <summary>The start program's settings (environment variables).</summary>
 	/// <summary>A new player's first steps: accept the privacy policy and close the patch notes.</summary>
 	public static readonly string[] Welcome = { "click AcceptPrivacyButton", "click ClosePatchNotesButton" };
+	/// <summary>The start program's settings (environment variables).</summary>
 	public readonly Dictionary<string, string> Settings = new Dictionary<string, string> { ["GARDEN_STEAM_USER"] = "tester" };
 
 	public GameRun(bool debugBuild = false)

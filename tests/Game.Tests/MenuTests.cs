@@ -33,4 +33,15 @@ public class MenuTests
 		Assert.Contains("Quitting..", again);
 		Assert.Single(again.Split('\n'), l => l.StartsWith("state:"));
 	}
+
+	[Fact]
+	public void GemsCheatAddsRedGemsToTheMetaInventoryAfterItsSequenceOnly()
+	{
+		string output = new GameRun(debugBuild: true).Play(GameRun.Welcome, "click GemCheat0", "click GemCheat2", "wait 1", "show",
+			"click GemCheat0", "click GemCheat1", "click GemCheat3", "wait 1", "show");
+
+		string[] shows = output.Split("\nstate: ");
+		Assert.Contains("meta inventory: empty", shows[1]);
+		Assert.Contains("meta inventory: 0:RedTriGemPickup x20", shows[2]);
+	}
 }
