@@ -621,7 +621,6 @@ public class BoardHandler : MonoBehaviour
         UIManager ui = UIManager.Instance();
         ui.screen_gamePlayModes.UpdateScore(score);
         ui.screen_gamePlayModes.UpdateHighScore(Mathf.Max(score, highScore), newHigh);
-        ui.ActivateScreen(ui.screen_GameOver.gameObject);
         StartCoroutine(Platform.Get().SubmitScore(score, delegate { Debug.Log("Score submitted: " + score); },
             delegate (int rank) { Debug.Log("Leaderboard rank: " + rank); }, Debug.Log));
         Button ok = ui.screen_GameOver.OkButton ? ui.screen_GameOver.OkButton.GetComponent<Button>() : null;

@@ -366,9 +366,9 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
         // The tag is set first so StackedGamePiece can find the piece under its new parent.
         stackedPiece.tag = GamePiece.TAG_STACKED;
 
-        Transform parentTransform = this.transform;
-        // Without setPosition the piece keeps its world position and is parented to this transform
-        // even when a socket exists.
+        Transform parentTransform = StackPositionTransform();
+        // Without setPosition the piece keeps its world position; it goes under the socket when
+        // there is one, where StackedGamePiece looks for it.
         if (setPosition)
         {
             if (stackedObjectSocket)

@@ -637,8 +637,9 @@ public class HexGrid : MonoBehaviour {
                     plants.Add((GamePiece_Plant) topPiece);
                 }
             }
-            // A highlight is made for every covered cell, which relies on each covered cell
-            // holding a root piece.
+            // A highlight is made for every covered cell that holds a root piece.
+            if (!coveredPiece)
+                continue;
             GameObject obj = Instantiate(GardenGame.Instance().patternHighlightPrefab,
                     coveredPiece.transform.position, coveredPiece.transform.rotation);
             highlights.Add(obj);

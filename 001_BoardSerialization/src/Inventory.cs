@@ -123,9 +123,9 @@ public class Inventory : MonoBehaviour {
 		}
 
 		if(persistInventory && !isLoading) {
-			// The save key is the prefix plus the item name, so two slots holding the same
-			// definition share one saved count.
-			SaveGame.SetInt(inventorySaveID + item.name,newCount, true);
+			// The save key is the prefix plus the item name, so it holds the count of all slots
+			// holding that definition.
+			SaveGame.SetInt(inventorySaveID + item.name,SavedCount(item), true);
 		}
 		
 		onInventoryItemAdded(this,index, position, hudSpacePosition, startDrag);
@@ -164,6 +164,17 @@ public class Inventory : MonoBehaviour {
 		return -1;
 	}
 
+	// The count of every slot holding itemDef, as one saved count.
+	private int SavedCount(GamePieceDefinition itemDef) {
+		int count = 0;
+		foreach (var item in itemList) {
+			if (item != null && item.itemDef == itemDef) {
+				count += item.count;
+			}
+		}
+		return count;
+	}
+
 	private int FindAvailableIndex(GamePieceDefinition itemDef) {
 		for(int i = 0;i < itemList.Count;i++) {
 			if (itemList[i] == null) {
@@ -178,7 +189,7 @@ public class Inventory : MonoBehaviour {
 		this.itemList[index].count -= 1;
 
 		if(persistInventory) {
-			SaveGame.SetInt(inventorySaveID + itemList[index].itemDef.name,itemList[index].count, true);
+			SaveGame.SetInt(inventorySaveID + itemList[index].itemDef.name,SavedCount(itemList[index].itemDef), true);
 		}
 
 		// Emptied slots stay in the list as null so other slot indices don't shift.
@@ -242,7 +253,7 @@ public class Inventory : MonoBehaviour {
 		itemList[index].count = count;
 
 		if (persistInventory) {
-			SaveGame.SetInt(inventorySaveID + itemList[index].itemDef.name,itemList[index].count, true);
+			SaveGame.SetInt(inventorySaveID + itemList[index].itemDef.name,SavedCount(itemList[index].itemDef), true);
 		}
 
 		if (itemList[index].count <= 0) {

@@ -105,8 +105,8 @@ public class MetaArrow : MonoBehaviour {
     }
 
     /// <summary>
-    /// The highlight is destroyed after 8 seconds, not returned to the pool, and the field keeps
-    /// its reference.
+    /// The highlight is destroyed after 8 seconds, not returned to the pool, so the field lets it
+    /// go.
     /// </summary>
     public void DoUnlock() {
         if(highlightObject) {
@@ -119,6 +119,7 @@ public class MetaArrow : MonoBehaviour {
                 animator.SetBool("disappear",true);
             }
             GameObject.Destroy(highlightObject, 8);
+            highlightObject = null;
 
         }
     }

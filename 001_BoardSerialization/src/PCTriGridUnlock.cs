@@ -56,14 +56,14 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
 
     /// <summary>
     /// Returns -1 when reading the clock throws; callers treat -1 as "disable the challenge".
-    /// Example: day 45 of 2024 gives 45 + 2024*365 = 738805.
+    /// Example: day 45 of 2024 gives 45 + 2024*366 = 740829.
     /// </summary>
     int GetCurrentDateSeed()
     {
         int seed = -1;
         try
         {
-            seed = DateTime.Now.DayOfYear + (DateTime.Now.Year * 365);
+            seed = DateTime.Now.DayOfYear + (DateTime.Now.Year * 366);
         }       
         catch (Exception e)
         {
@@ -230,17 +230,16 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
         {
             for (int i = 0; i < count1.count; i++)
             {             
-                // Range(1, Count) never picks index 0. The loop below retries forever if every
-                // pickable spot is used, so the total of piece counts plus blankCount must stay
-                // below the number of grid cells.
-                int spot = UnityEngine.Random.Range(1, potentialSpots.Count); // i => index; p => this potential game spot
+                // The loop below retries forever if every spot is used, so the total of piece
+                // counts plus blankCount must not exceed the number of grid cells.
+                int spot = UnityEngine.Random.Range(0, potentialSpots.Count); // i => index; p => this potential game spot
                 GridCoordTri p = potentialSpots[spot];
                 GridCoordTri offsets = new GridCoordTri(0, 0, 0);
 
 
                 while (usedSpots.Contains(p))
                 {
-                    spot = UnityEngine.Random.Range(1, potentialSpots.Count); // i => index; p => this potential game spot
+                    spot = UnityEngine.Random.Range(0, potentialSpots.Count); // i => index; p => this potential game spot
                     p = potentialSpots[spot];
                 }
                 usedSpots.Add(p);
@@ -284,12 +283,12 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
         for (int i = 0; i < blankCount; i++)
         {
 
-            int spot = UnityEngine.Random.Range(1, potentialSpots.Count); // i => index; p => this potential game spot
+            int spot = UnityEngine.Random.Range(0, potentialSpots.Count); // i => index; p => this potential game spot
             GridCoordTri spotTrigrid = potentialSpots[spot];
 
             while (usedSpots.Contains(spotTrigrid))
             {
-                spot = UnityEngine.Random.Range(1, potentialSpots.Count); // i => index; p => this potential game spot
+                spot = UnityEngine.Random.Range(0, potentialSpots.Count); // i => index; p => this potential game spot
                 spotTrigrid = potentialSpots[spot];
             }
             Transform targetTransform = gridLookup[spotTrigrid];
@@ -454,7 +453,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
 
         // Only too many gems ends the check early. With fewer gems the match still fails, because
         // every offset must hold a gem.
-        if (gemCount > patternOffsets.Count)
+        if (patternOffsets == null || gemCount > patternOffsets.Count)
         {
             //No need to check for matches unless we're sure this pattern has the right number of gems
             yield break;

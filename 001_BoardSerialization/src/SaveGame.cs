@@ -151,8 +151,9 @@ public class SaveGame : MonoBehaviour
             catch (System.Exception e)
             {
                 Debug.LogWarning("Deserialize Exception when reading " + filename + "!! " + e.ToString());
-                // After a failed deserialize, whatever was partly read is still applied below.
+                // Whatever was partly read is dropped, and the save is not marked initialized.
                 stream.Close();
+                return;
             }
             stream.Close();
             
@@ -160,6 +161,8 @@ public class SaveGame : MonoBehaviour
                 intValues = saveData.intValues;
             if (saveData.stringValues != null)
                 stringValues = saveData.stringValues;
+            // Assigned before the version check, so a mismatched save's Reset drops its board record.
+            currentGameRecord = saveData.boardState;
 
             // A save with no version key defaults to the current one and is kept.
             int gameVersion = GetInt("gameversion", globalSaveVersion);
@@ -168,9 +171,6 @@ public class SaveGame : MonoBehaviour
                 Debug.Log("VERSION MISMATCH RESETTING SAVE");
                 Reset();
             }
-
-            // Assigned after any Reset, so a mismatched save still restores its board record.
-            currentGameRecord = saveData.boardState;
             Debug.Log("Successfully loaded. Save game entries: " + (intValues.Count + stringValues.Count));
         }
         else
@@ -256,6 +256,8 @@ public class SaveGame : MonoBehaviour
 
                 byte[] bytes = ms.ToArray();
                 Platform.Get().Save(saveFileLocation, bytes, OnSaveComplete);
+                // Only a save that went through clears dirty; a failed one is tried again.
+                dirty = false;
             }
             catch (System.Exception e)
             {
@@ -263,7 +265,6 @@ public class SaveGame : MonoBehaviour
             }
 
             lastSave = Time.time;
-            dirty = false;
 		}
 	}
 

@@ -89,7 +89,9 @@ public class ThoughtBubble : MonoBehaviour {
 	public void BounceSize() {
 		var bounceSize = transform.localScale * 0.1f;
 
-		tween = null;
+		if (tween != null) {
+			tween.Kill();
+		}
 		tween = DOTween.Sequence();
 		// Only the last child bounces, up to 1.1 over 0.3 s and back to 1, 0.6 s in all. It needs
 		// at least one child.

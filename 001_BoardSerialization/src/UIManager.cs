@@ -175,7 +175,7 @@ public class UIManager : MonoBehaviour
                 screen_gamePlayModes.gameObject.SetActive(true);
                 break;
             case GameState.GameOver:
-                ActivateScreen(screen_gamePlayModes.gameObject);
+                ActivateScreen(screen_GameOver.gameObject);
                 break;
             case GameState.GameOver_WrapUp:
                 ActivateScreen(screen_gamePlayModes.gameObject);

@@ -55,8 +55,8 @@ public class UIScreen_Dialog : MonoBehaviour
             mMessage.text = msg;
         }
 
-        // add to callbacks
-        mCallbacks += callback;
+        // the new dialog's callback replaces the earlier one's
+        mCallbacks = callback;
 
         // display button
         mButton.SetActive(true);
@@ -75,8 +75,7 @@ public class UIScreen_Dialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Every callback added by earlier ShowDialog calls runs here, because they are combined with
-    /// += and never removed.
+    /// Runs the callback of the dialog shown last.
     /// </summary>
     public void BTN_OK()
     {

@@ -15,6 +15,7 @@ public class GameOverTests
 		string after = run.Play("show");
 
 		Assert.StartsWith("state: GameOver", GameRun.Last(shows[2], "state:"));
+		Assert.DoesNotContain("GameplayModesScreen:", shows[2]);
 		Assert.Contains($"FinalScore=\"{score}\"", tally);
 		Assert.Contains($"GemCount=\"{gems}\"", tally);
 		Assert.Contains("Name=\"Plant1\" Count=\"2\" Points=\"20\"", tally);

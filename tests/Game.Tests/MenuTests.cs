@@ -1,3 +1,5 @@
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -43,5 +45,24 @@ public class MenuTests
 		string[] shows = output.Split("\nstate: ");
 		Assert.Contains("meta inventory: empty", shows[1]);
 		Assert.Contains("meta inventory: 0:RedTriGemPickup x20", shows[2]);
+	}
+
+	[Fact]
+	public void DialogOkRunsOnlyTheCallbackOfTheDialogShownLast()
+	{
+		InProcess.Reset();
+		var dialog = new GameObject("Dialog").AddComponent<UIScreen_Dialog>();
+		dialog.mMessage = new GameObject("Message").AddComponent<Text>();
+		dialog.mRoot = new GameObject("Root");
+		dialog.mButton = new GameObject("Ok");
+		string ran = "";
+
+		dialog.ShowDialog("first", "OK", () => ran += "first ", 0);
+		dialog.BTN_OK();
+		dialog.ShowDialog("second", "OK", () => ran += "second ", 0);
+		dialog.BTN_OK();
+
+		Assert.Equal("first second ", ran);
+		Assert.False(dialog.mRoot.activeSelf);
 	}
 }

@@ -53,6 +53,25 @@ public class MetaWorldTests
 		Assert.Equal(1, ints["stat_DailyMosaics"]);
 	}
 
+	[Fact]
+	public void AnArrowsUnlockHighlightThatIsDestroyedLaterIsNotHandedToAnotherArrow()
+	{
+		InProcess.Game();
+		GameObject prefab = new GameObject("ArrowHighlight");
+		prefab.SetActive(false);
+		MetaArrow unlocked = new GameObject("Unlocked").AddComponent<MetaArrow>(), next = new GameObject("Next").AddComponent<MetaArrow>();
+		unlocked.highlightObjectPrefab = next.highlightObjectPrefab = prefab;
+
+		unlocked.SetState(MetaArrow.ArrowState.Unlocked_NotCompleted, false);
+		unlocked.DoUnlock();
+		unlocked.SetState(MetaArrow.ArrowState.Unlocked_Completed, false);
+		next.SetState(MetaArrow.ArrowState.Unlocked_NotCompleted, false);
+		for (int i = 0; i < 10; i++) Engine.Step(1f);
+
+		Assert.True(GameObject.Find("ArrowHighlight(Clone)"));
+		Engine.Reset();
+	}
+
 	// The guide creature's move list names it by its global object variable.
 	[Fact]
 	public void ActionStepsFindAnObjectByItsGlobalVariableName()

@@ -53,5 +53,16 @@ public class PowerupTests
 		Assert.Equal(1, loaded.GetItemCount(0));
 		Assert.Equal(defs[2], loaded.TryGetItemDefAtIndex(2));
 		Assert.False(loaded.HasAtLeastOne(defs[1]));
+
+		// Without stacking, one definition in two slots keeps the count of both.
+		var unstacked = new GameObject("Unstacked").AddComponent<Inventory>();
+		unstacked.allowStacking = false;
+		unstacked.persistInventory = true;
+		unstacked.inventorySaveID = "tuinv_";
+		unstacked.TryAddItem(defs[3], Vector3.zero);
+		Assert.Equal(1, unstacked.TryAddItem(defs[3], Vector3.zero));
+		Assert.Equal(2, SaveGame.GetInt("tuinv_" + defs[3].name, -1));
+		unstacked.RemoveItem(0);
+		Assert.Equal(1, SaveGame.GetInt("tuinv_" + defs[3].name, -1));
 	}
 }

@@ -64,4 +64,18 @@ public class RoundTests
 		Assert.Same(seeds, dirt.StackedGamePiece());
 		Assert.Equal(3, seeds.transform.childCount);
 	}
+
+	[Fact]
+	public void APieceStackedWhereItStandsGoesUnderTheSocketWhereTheStackIsLookedFor()
+	{
+		InProcess.Game();
+		GamePiece dirt = Object.Instantiate(Launcher.Assets.Pieces["Dirt"]);
+		dirt.stackedObjectSocket = new GameObject("Socket").transform;
+		dirt.stackedObjectSocket.SetParent(dirt.transform);
+		GamePiece rock = Object.Instantiate(Launcher.Assets.Pieces["Rock"]);
+
+		dirt.SetStackedGamePiece(rock.gameObject);
+
+		Assert.Same(rock, dirt.StackedGamePiece());
+	}
 }

@@ -29,6 +29,30 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void ASaveOfAnotherVersionLeavesItsRoundBehindAndAnUnreadableOneIsNotPartlyApplied()
+	{
+		var old = new GameRun();
+		old.Play(RoundTests.StartRound);
+		SaveFile save = ReadSave(old);
+		save.intValues["gameversion"] = 2;
+		using (FileStream f = File.Create(old.Path("steam/remote/tester/ever_save.bin")))
+			new SaveFileSerializer().Serialize(f, save);
+		string output = old.Play("click PlayButton", "wait 6", "show");
+		Assert.Contains("VERSION MISMATCH", output);
+		Assert.StartsWith("state: Meta", GameRun.Last(output, "state:"));
+		Assert.Null(ReadSave(old).boardState);
+
+		var cut = new GameRun();
+		var ms = new MemoryStream();
+		new SaveFileSerializer().Serialize(ms, new SaveFile { intValues = { ["PrivacyPolicy"] = 1, ["World1UnlockableWorldObjectGazebo"] = 1 } });
+		Directory.CreateDirectory(cut.Path("steam/remote/tester"));
+		File.WriteAllBytes(cut.Path("steam/remote/tester/ever_save.bin"), ms.ToArray()[..^5]);
+		output = cut.Play("show");
+		Assert.Contains("Deserialize Exception", output);
+		Assert.Contains("PrivacyScreen:", output);
+	}
+
+	[Fact]
 	public void TryGetIntTellsStoredFromMissingAndPlaytimeResetsItsKey()
 	{
 		InProcess.Reset();

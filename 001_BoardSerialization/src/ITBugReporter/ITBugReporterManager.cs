@@ -134,6 +134,11 @@ namespace ITBugReporter
 			// Encode to bytes
 			byte[] png = screenShot.EncodeToPNG();
 
+			// The previous capture is freed as this one takes its place.
+			if (screenshotPreview.texture)
+			{
+				Destroy(screenshotPreview.texture);
+			}
 			screenshotPreview.texture = screenShot as Texture;
 
 			// Return PNG bytes
