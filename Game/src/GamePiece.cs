@@ -169,8 +169,7 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
                 case HighlightState.InventoryDragHover:
                      
                     Transform stackTrans = this.StackPositionTransform();
-                    var pos = stackTrans.position;
-                    superHighLight.transform.SetPositionAndRotation(pos, stackTrans.rotation);
+                    superHighLight.transform.SetPositionAndRotation(stackTrans.position, stackTrans.rotation);
                     superHighLight.SetActive(true);
                     break;
             }
@@ -478,8 +477,7 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
         // The dragged prefab gets the final say on this target.
         validPlacementType = validPlacementType && pieceDef.spawnPrefab.PrefabCheckIsValidDragTarget(this);
         
-        bool valid2 = valid && noStackedObject && validPlacementType;
-        return valid2;
+        return valid && noStackedObject && validPlacementType;
     }
 
     public virtual void OnGameplayEvent(GameplayEventType type, HexGrid ownerGrid, string customEventName = null)

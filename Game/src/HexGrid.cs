@@ -404,7 +404,7 @@ public class HexGrid : MonoBehaviour {
         // falls back to the grid's own y when the cell is empty.
         pos.y = height; //hack to preserve y position when swapping out objects
 
-        GamePiece newPiece = ((GameObject)Object.Instantiate(prefab.gameObject, pos, transform.rotation))
+        GamePiece newPiece = Object.Instantiate(prefab.gameObject, pos, transform.rotation)
             .GetComponent<GamePiece>();
         newPiece.transform.parent = transform;
         newPiece.gridLocation = targetLocation;

@@ -157,8 +157,6 @@ public class Util
 
 	public static BoardState SerializeBoardState(BoardHandler board, Inventory gameInventory)
 	{
-		GridCoordAxial centerTileLoc = board.centerTileLocation;
-
 		BoardState ret = new BoardState();
 		ret.m_PieceInfo = new List<PlacedPieceInfo>(25);
 
@@ -222,12 +220,10 @@ public class Util
 			board.inventory.Empty();
 		}
 
-		GridCoordAxial centerTileLoc = board.centerTileLocation;
-
 		for (int i = 0; i < boardState.m_PieceInfo.Count; i++)
 		{
 			PlacedPieceInfo pieceInfo = boardState.m_PieceInfo[i];
-			GamePiece piece = DeserializePieceInfo(pieceInfo, board);
+			DeserializePieceInfo(pieceInfo, board);
 		}
 
 		// Runs once, after every piece is placed, so connections can see the whole board.
