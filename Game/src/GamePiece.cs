@@ -469,7 +469,7 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
     }
     public virtual bool IsValidDragTargetFor(GamePieceDefinition pieceDef)
     {
-        bool valid = this.gameObject.activeInHierarchy;
+        bool active = this.gameObject.activeInHierarchy;
         bool noStackedObject = StackedGamePiece() == null;
         // An empty or null list of placement types means any type is accepted.
         bool validPlacementType = (pieceDef.inventoryPlacementPieceTypes == null || pieceDef.inventoryPlacementPieceTypes.Count == 0 || pieceDef.inventoryPlacementPieceTypes.Contains(this.mType));
@@ -477,7 +477,7 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
         // The dragged prefab gets the final say on this target.
         validPlacementType = validPlacementType && pieceDef.spawnPrefab.PrefabCheckIsValidDragTarget(this);
         
-        return valid && noStackedObject && validPlacementType;
+        return active && noStackedObject && validPlacementType;
     }
 
     public virtual void OnGameplayEvent(GameplayEventType type, HexGrid ownerGrid, string customEventName = null)
@@ -591,14 +591,14 @@ public class GamePiece : ScriptObjectBase, DragDestinationHandler
             return;
         }
         // GetAdjacentPieces fills one slot per hex side; empty sides stay null.
-        GamePiece[] holder = new GamePiece[6];
-        myGrid.GetAdjacentPieces(gridLocation, holder);
+        GamePiece[] adjacentPieces = new GamePiece[6];
+        myGrid.GetAdjacentPieces(gridLocation, adjacentPieces);
         for (int i = 0; i < 6; i++)
         {
             // Pieces already going away are skipped, so a Griefer pairs with only one friend.
-            if (holder[i] != null && holder[i].mType == PieceType.Griefer && !holder[i].mGoingAway)
+            if (adjacentPieces[i] != null && adjacentPieces[i].mType == PieceType.Griefer && !adjacentPieces[i].mGoingAway)
             {
-                StartCoroutine(DoFriendCollide(holder[i]));
+                StartCoroutine(DoFriendCollide(adjacentPieces[i]));
                 return;
             }
         }

@@ -134,9 +134,9 @@ public class HexGrid : MonoBehaviour {
                 {
                     GameObject iter = piece.gameObject;
                     do { iter = GetStackedObject(iter);
-                        GamePiece topmostPiece = iter ? iter.GetComponent<GamePiece>() : null;
-                        if (topmostPiece)
-                            func(topmostPiece);
+                        GamePiece stackedPiece = iter ? iter.GetComponent<GamePiece>() : null;
+                        if (stackedPiece)
+                            func(stackedPiece);
                     } while (iter != null);
                 }
             }
@@ -153,8 +153,8 @@ public class HexGrid : MonoBehaviour {
             {
                 if (filter == PieceFilter.TOP)
                 {
-                    GameObject root = GetTopMostObject(piece.gameObject);
-                    GamePiece topmostPiece = root != null ? root.GetComponent<GamePiece>() : null;
+                    GameObject topmost = GetTopMostObject(piece.gameObject);
+                    GamePiece topmostPiece = topmost != null ? topmost.GetComponent<GamePiece>() : null;
                     if (topmostPiece)
                         func(topmostPiece);
                 }
@@ -169,9 +169,9 @@ public class HexGrid : MonoBehaviour {
                     do
                     {
                         iter = GetStackedObject(iter);
-                        GamePiece topmostPiece = iter ? iter.GetComponent<GamePiece>() : null;
-                        if (topmostPiece)
-                            func(topmostPiece);
+                        GamePiece stackedPiece = iter ? iter.GetComponent<GamePiece>() : null;
+                        if (stackedPiece)
+                            func(stackedPiece);
                     } while (iter != null);
                 }
             }
@@ -612,8 +612,8 @@ public class HexGrid : MonoBehaviour {
             {
                 // Cells from q up to next.q - 1 are checked in the row. Example: q=2 and next.q=5
                 // check 2, 3 and 4, and adding the missing ones fills the gap.
-                int numSoFar = next.q - current.q;
-                for (int j = 0; j < numSoFar; j++)
+                int gapWidth = next.q - current.q;
+                for (int j = 0; j < gapWidth; j++)
                 {
                     GridCoordAxial filler = new GridCoordAxial(current.q + j, current.r);
                     if(!covered.Contains(filler))
@@ -640,9 +640,9 @@ public class HexGrid : MonoBehaviour {
             // A highlight is made for every covered cell that holds a root piece.
             if (!coveredPiece)
                 continue;
-            GameObject obj = Instantiate(GardenGame.Instance().patternHighlightPrefab,
+            GameObject highlight = Instantiate(GardenGame.Instance().patternHighlightPrefab,
                     coveredPiece.transform.position, coveredPiece.transform.rotation);
-            highlights.Add(obj);
+            highlights.Add(highlight);
         }
         
         foreach (GamePiece_Plant plant in plants)
@@ -705,8 +705,8 @@ public class HexGrid : MonoBehaviour {
         // merge.
         CheckForMonolithConnections();
 
-        foreach (GameObject disp in highlights)
-            Destroy(disp);
+        foreach (GameObject highlight in highlights)
+            Destroy(highlight);
 
         combinedMonolithValue = 0;
         mCheckingLoops = false;
