@@ -41,7 +41,7 @@ public class GamePiece_EndlessSeeds : GamePiece
 
     public override void DeserializeStateFromPieceInfo(BoardSerialization.PlacedPieceInfo pieceInfo)
     {
-        var fxGo = Instantiate(fxPrefab, this.transform);
+        Instantiate(fxPrefab, this.transform);
     }
 
     public override void PostSpawnInit(HexGrid inGrid)

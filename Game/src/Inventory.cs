@@ -90,7 +90,7 @@ public class Inventory : MonoBehaviour {
 
 
 		if (!added && GardenGame.Instance().fx_InventoryAddFail) {
-			GameObject failFx = (GameObject)GameObject.Instantiate(GardenGame.Instance().fx_InventoryAddFail, position,Quaternion.identity);
+			GameObject failFx = GameObject.Instantiate(GardenGame.Instance().fx_InventoryAddFail, position,Quaternion.identity);
 			GameObject.Destroy(failFx,2);
 			LocalizedString msg = "msg_InventoryFull";
 			UIManager.Instance().SetPlayerMessage((string)msg,3,Color.white,0);

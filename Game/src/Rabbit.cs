@@ -22,8 +22,7 @@ public class Rabbit : GamePiece {
 	}
 
 	public override void DeserializeStateFromPieceInfo(BoardSerialization.PlacedPieceInfo pieceInfo) {
-		uint packedDir = pieceInfo.m_State1;
-		SetDirection((int)packedDir);
+		SetDirection((int)pieceInfo.m_State1);
 	}
 
 	public override void PostSpawnInit(HexGrid grid)

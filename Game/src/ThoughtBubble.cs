@@ -87,8 +87,6 @@ public class ThoughtBubble : MonoBehaviour {
 	}
 
 	public void BounceSize() {
-		var bounceSize = transform.localScale * 0.1f;
-
 		if (tween != null) {
 			tween.Kill();
 		}
