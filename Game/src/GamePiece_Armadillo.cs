@@ -47,21 +47,21 @@ public class GamePiece_Armadillo : GamePiece
     /// <summary>
     /// Picks a random direction 0..5 whose neighbor's top object is Dirt, or -1 if none.
     /// </summary>
-    private int GetNextSpot(HexGrid grid)
+    private int GetNextDirection(HexGrid grid)
     {
         GridCoordCube cubeLoc = GridUtilities.ConvertAxialToCube(this.gridLocation);
         List<int> possibles = new List<int>();
         for (int i = 0; i < 6; i++)
         {
-            GridCoordCube offset = GridUtilities.CubeNeighbor(cubeLoc, i);
-            if (offset != null)
+            GridCoordCube neighborCube = GridUtilities.CubeNeighbor(cubeLoc, i);
+            if (neighborCube != null)
             {
-                GridCoordAxial neighborLoc = GridUtilities.ConvertCubeToAxial(offset);
-                GameObject obj = grid.GetObjectAt(neighborLoc);
-                if (obj != null)
+                GridCoordAxial neighborLoc = GridUtilities.ConvertCubeToAxial(neighborCube);
+                GameObject neighborObject = grid.GetObjectAt(neighborLoc);
+                if (neighborObject != null)
                 {
-                    GamePiece g = grid.GetTopMostObject(grid.GetObjectAt(neighborLoc)).GetComponent<GamePiece>();
-                    if (g != null && g.mType == PieceType.Dirt)
+                    GamePiece topPiece = grid.GetTopMostObject(grid.GetObjectAt(neighborLoc)).GetComponent<GamePiece>();
+                    if (topPiece != null && topPiece.mType == PieceType.Dirt)
                     {
                         possibles.Add(i);
                     }
@@ -77,21 +77,21 @@ public class GamePiece_Armadillo : GamePiece
 
     public void DoAMove(HexGrid grid)
     {
-        int iDir = GetNextSpot(grid);
+        int iDir = GetNextDirection(grid);
         if (iDir == -1)
         {
             return;
         }
-        GridCoordCube dummyCoord = GridUtilities.ConvertAxialToCube(this.gridLocation);
+        GridCoordCube cubeLoc = GridUtilities.ConvertAxialToCube(this.gridLocation);
 
-        GridCoordCube neighbor = GridUtilities.CubeNeighbor(dummyCoord, iDir);
+        GridCoordCube neighbor = GridUtilities.CubeNeighbor(cubeLoc, iDir);
         GridCoordAxial coord = GridUtilities.ConvertCubeToAxial(neighbor);
 
         // Reparented to the target tile before the move so the stack matches the tween's
         // destination.
         grid.GetGamePieceAt(coord).SetStackedGamePiece(this.gameObject);
         // Empty callback: nothing needs to happen when the move finishes.
-        BoardHandler.FinishedMoveDelegate d = delegate (GameObject me)
+        BoardHandler.FinishedMoveDelegate onMoveFinished = delegate (GameObject me)
         {
         };
 
@@ -99,29 +99,29 @@ public class GamePiece_Armadillo : GamePiece
         Quaternion rot = Quaternion.LookRotation(dir, Vector3.up);
 
         this.transform.rotation = rot;
-        Animator an = GetComponentInChildren<Animator>();
-        if (an)
+        Animator anim = GetComponentInChildren<Animator>();
+        if (anim)
         {
-            an.SetTrigger("jump");
+            anim.SetTrigger("jump");
         }
 
         GridCoordAxial oldGridLoc = gridLocation;
-        BoardHandler.Instance().MoveStackedObject(this, coord, .5f, d, false);
+        BoardHandler.Instance().MoveStackedObject(this, coord, .5f, onMoveFinished, false);
         BoardHandler handler = BoardHandler.Instance();
         byte from = BoardSerialization.Util.AxialCoordToGridIdx(oldGridLoc, handler.centerTileLocation);
-        byte go = BoardSerialization.Util.AxialCoordToGridIdx(coord, handler.centerTileLocation);
+        byte to = BoardSerialization.Util.AxialCoordToGridIdx(coord, handler.centerTileLocation);
 
         // Records the move with the old and new cell indices so it can be replayed.
-        handler.RecordNonPlayerEvent(new BoardSerialization.EventDef(from, go));
+        handler.RecordNonPlayerEvent(new BoardSerialization.EventDef(from, to));
         CheckOnBeam(coord);
     }
 
     public void OnEagleIncoming()
     {
-        Animator an = GetComponentInChildren<Animator>();
-        if (an)
+        Animator anim = GetComponentInChildren<Animator>();
+        if (anim)
         {
-            an.SetTrigger("lookUp");
+            anim.SetTrigger("lookUp");
         }
     }
 

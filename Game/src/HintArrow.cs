@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class HintArrow : MonoBehaviour {
     public bool scheduledDeath;
-    //parent is the root object of the hierarchy that contains the hint arrow; destroying it
+    //root is the root object of the hierarchy that contains the hint arrow; destroying it
     //makes sure everything is being cleaned recursively.
-    private Transform parent;
+    private Transform root;
     public bool loopy;
     void Start()
     {
         // Walks up to the top of the hierarchy so that destroying it also removes all the objects
         // above the arrow.
-        parent = transform;
-        while (parent.parent)
-            parent = parent.parent;
+        root = transform;
+        while (root.parent)
+            root = root.parent;
     }
     void Update()
     {
@@ -22,6 +22,6 @@ public class HintArrow : MonoBehaviour {
     public void ArrowAnimEnd()
     {
         if (scheduledDeath)
-            Destroy(parent.gameObject);
+            Destroy(root.gameObject);
     }
 }

@@ -43,10 +43,10 @@ public class Rabbit : GamePiece {
 		for (int d = 0; d < 6; ++d) {
 			// rabbits need an empty spot 2 over
 			GridCoordCube cubeDirOffset = GridUtilities.ScaleCubeCoord(GridUtilities.cubeDirection(d), 2);
-			GridCoordCube neighborCubeSpace = GridUtilities.AddCubeCoord(cubeDirOffset, myCoord);
-			GridCoordAxial cubeAdjacent = GridUtilities.ConvertCubeToAxial(neighborCubeSpace);
-			GamePiece neighbor = myGrid.GetGamePieceAt(cubeAdjacent, false);
-			if(neighbor && neighbor.mType != PieceType.Rock && neighbor.mType != PieceType.Water) {
+			GridCoordCube twoOverCube = GridUtilities.AddCubeCoord(cubeDirOffset, myCoord);
+			GridCoordAxial twoOverCoord = GridUtilities.ConvertCubeToAxial(twoOverCube);
+			GamePiece twoOverPiece = myGrid.GetGamePieceAt(twoOverCoord, false);
+			if(twoOverPiece && twoOverPiece.mType != PieceType.Rock && twoOverPiece.mType != PieceType.Water) {
 				validDirections.Add(d);
 			}
 		}
@@ -56,8 +56,8 @@ public class Rabbit : GamePiece {
 			Debug.LogError("no valid rabbit directions!");
 			return;
 		}
-		int index = validDirections[Random.Range(0, validDirections.Count)];
-		SetDirection(index);
+		int randomDirection = validDirections[Random.Range(0, validDirections.Count)];
+		SetDirection(randomDirection);
 	}
 
 	void SetDirection(int dir) {
@@ -135,7 +135,7 @@ public class Rabbit : GamePiece {
 		grid.GetGamePieceAt(target, true).SetStackedGamePiece(gameObject);
 		gridLocation = target;
 
-		BoardHandler.FinishedMoveDelegate dele = delegate (GameObject me) {
+		BoardHandler.FinishedMoveDelegate onMoveFinished = delegate (GameObject me) {
 			DestroyTargetPiece();
 			GridCoordAxial nextPlace = GetNextSpot(direction);
 			// Checks one step ahead once landed, so the rabbit leaves as soon as its next hop
@@ -153,7 +153,7 @@ public class Rabbit : GamePiece {
 		}
 
 		Vector3 targetPos = grid.CalculateObjectWorldPosForGridPosition(target);
-		moveCoroutine = StartCoroutine(EffectsUtilities.InterpolateObjectPos(transform.position, targetPos, transform, 0.5f, dele));
+		moveCoroutine = StartCoroutine(EffectsUtilities.InterpolateObjectPos(transform.position, targetPos, transform, 0.5f, onMoveFinished));
 
 		if (IsBeam(grid, target))
 		{

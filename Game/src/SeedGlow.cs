@@ -53,8 +53,8 @@ public class SeedGlow : MonoBehaviour {
 		while (true) {
 			// pct swings 1 to 0 to 1 every π seconds, about 3.14 s.
 			float pct = (Mathf.Cos(Time.time * 2.0f) / 2.0f) + 0.5f;
-			Color aux = Color.Lerp(glowMin, glowMax, pct);
-			mat.SetColor("_EmissionColor", aux);
+			Color glowColor = Color.Lerp(glowMin, glowMax, pct);
+			mat.SetColor("_EmissionColor", glowColor);
 			yield return null;
 		}
 	}
