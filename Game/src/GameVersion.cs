@@ -7,7 +7,6 @@ public class GameVersion
     /// </summary>
     public static string GetVersionString()
     {
-        string appVersion = Application.version;
-        return appVersion;
+        return Application.version;
     }
 }

@@ -167,7 +167,7 @@ public class GardenGame : MonoBehaviour {
 		switch( state )
 		{
         case GameState.LaunchScreen:
-          if((bool)BoardHandler.Instance())
+          if(BoardHandler.Instance())
             {              
 							BoardHandler.Instance().Cleanup();
             }
@@ -288,8 +288,7 @@ public class GardenGame : MonoBehaviour {
   public void SetPaused(bool paused)
   {
     // Pause sets timeScale to 0 and unpause sets it to 1.
-    float tsc = paused ? 0 : 1;
-    Time.timeScale = tsc;
+    Time.timeScale = paused ? 0 : 1;
     
     // Audio does not care about timescale 0, so handle pausing the gameloop here too
     UIManager.Instance().SetPaused(paused);
@@ -316,7 +315,7 @@ public class GardenGame : MonoBehaviour {
 			underlyingGamepiece = defaultGameDef.mMonolithPrefab;
 		}
 		// The piece's own object is used when it has no preview prefab.
-		if( (bool)underlyingGamepiece.pieceDefinition.patternPreviewPrefab)
+		if( underlyingGamepiece.pieceDefinition.patternPreviewPrefab)
 		{
 			return underlyingGamepiece.pieceDefinition.patternPreviewPrefab;
 		}

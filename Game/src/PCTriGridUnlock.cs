@@ -215,7 +215,6 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
             ClearTable();
         }
 
-        int count = gemCount;
         patternOffsets = new List<GridCoordTri>();
         patternTypes = new List<PieceType>();
 
@@ -274,7 +273,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
         Quaternion rotation = previewRoot.transform.localRotation;
         var euler = rotation.eulerAngles;
 
-        euler.y = ((int)rotationSeed * 60);
+        euler.y = (rotationSeed * 60);
         rotation.eulerAngles = euler;
         previewRoot.transform.localRotation = rotation;
 

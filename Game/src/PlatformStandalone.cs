@@ -34,12 +34,11 @@ public partial class PlatformStandalone : MonoBehaviour, IPlatform
     /// </summary>
     public List<SaveFileInfo> GetFileList()
     {
-        string directoryLocation = m_SaveDirectory;
         List<SaveFileInfo> files = new List<SaveFileInfo>();
 
-        if (Directory.Exists(directoryLocation))
+        if (Directory.Exists(m_SaveDirectory))
         {
-            string[] fileNames = Directory.GetFiles(directoryLocation);
+            string[] fileNames = Directory.GetFiles(m_SaveDirectory);
 
             for (int i = 0; i < fileNames.Length; i++)
             {

@@ -53,8 +53,7 @@ public class PointOfInterest_GameBoard : PointOfInterest
 	{
 		// The button stays hidden while any cinematic, round, piece action object or global action
 		// list is running, so a round cannot start mid-sequence.
-		bool shouldShowPlayButton = hasFocus && !CinematicMode.IsActive && !activeGame && !GamePiece.AnyGamePieceRunningActionObject() && ActionObjectEngine.globalAOLListsRunning == 0;
-		return shouldShowPlayButton;
+		return hasFocus && !CinematicMode.IsActive && !activeGame && !GamePiece.AnyGamePieceRunningActionObject() && ActionObjectEngine.globalAOLListsRunning == 0;
 	}
 
 	/// <summary>
