@@ -260,7 +260,7 @@ public class GardenGame : MonoBehaviour {
         if(Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown((KeyCode)i) && Input.GetKey(KeyCode.LeftAlt))
         {
           // Alpha1 has KeyCode value 49, so this gives 49 - 48 = slot 1.
-          int slot = i - 48;
+          int slot = i - (int)KeyCode.Alpha0;
           GameLoader.debugLoadSuffix = "_" + slot;
           GameLoader.DoGameReset(false, true);
           return;
@@ -270,7 +270,7 @@ public class GardenGame : MonoBehaviour {
       // Shift+1..9 without Alt saves to the debug slot with that number.
       for(int i = (int)KeyCode.Alpha1; i <= (int)KeyCode.Alpha9; ++i)
       {
-        int slot = i - 48;
+        int slot = i - (int)KeyCode.Alpha0;
         if(Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown((KeyCode)i) && !Input.GetKey(KeyCode.LeftAlt))
         {
             SaveGame.DebugSave("_" + slot);
