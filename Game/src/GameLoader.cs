@@ -201,7 +201,7 @@ public class GameLoader : MonoBehaviour
 	}
 
 	bool finishedLoading = false;
-	IEnumerator LoadPrimaryScene_Internal(string sceneName, GameState loadedState, float blendOutOfOldSceneTime, float blendIntONewSceneTime) {
+	IEnumerator LoadPrimaryScene_Internal(string sceneName, GameState loadedState, float blendOutOfOldSceneTime, float blendIntoNewSceneTime) {
 		// Stays false from here until the scene is restored and the game state is set.
 		finishedLoading = false;
 
@@ -211,13 +211,13 @@ public class GameLoader : MonoBehaviour
 		// Kept across the scene load so the fade covers the switch.
 		DontDestroyOnLoad(transitionCamera.gameObject);
 		// The fade is white. A duration of 999 holds it until StopAllScreenFade.
-		ScreenFadeParms blackBlend = new ScreenFadeParms() {
+		ScreenFadeParms fade = new ScreenFadeParms() {
 			color = Color.white,
 			blendInTime = blendOutOfOldSceneTime,
 			blendOutTime = 0,
 			duration = 999
 		};
-		transitionCamera.AddScreenFade(blackBlend);
+		transitionCamera.AddScreenFade(fade);
  
 		// Wait until screen is blank for fade
 		
@@ -241,9 +241,9 @@ public class GameLoader : MonoBehaviour
 		EvergardenStats.RestoreStatsFromSave();
 
 		// Apply state changes that have happened
-		UnlockableWorldObject[] unlockedStuff = FindObjectsOfType<UnlockableWorldObject>();
-		foreach (UnlockableWorldObject unlockedObj in unlockedStuff) {
-			unlockedObj.RestoreFromSave();
+		UnlockableWorldObject[] unlockables = FindObjectsOfType<UnlockableWorldObject>();
+		foreach (UnlockableWorldObject unlockable in unlockables) {
+			unlockable.RestoreFromSave();
 		}
 		
 		// Restore executor behaviors
@@ -290,15 +290,15 @@ public class GameLoader : MonoBehaviour
 		
 		// This fade starts fully covered and fades out, e.g. over 0.5 s, after the held fade was
 		// stopped.
-		blackBlend = new ScreenFadeParms() {
+		fade = new ScreenFadeParms() {
 			color = Color.white,
 			blendInTime = 0,
-			blendOutTime = blendIntONewSceneTime,
+			blendOutTime = blendIntoNewSceneTime,
 			duration = 0
 		};
-		transitionCamera.AddScreenFade(blackBlend);
+		transitionCamera.AddScreenFade(fade);
 		// Waits out the fade before destroying the camera so the fade isn't cut short.
-		yield return new WaitForSeconds(blendIntONewSceneTime);
+		yield return new WaitForSeconds(blendIntoNewSceneTime);
 
 		// Destroy the old transition camera (to save some resources)
 		Destroy(transitionCamera.gameObject);

@@ -84,8 +84,8 @@ public class GardenGame : MonoBehaviour {
 	        instance = FindObjectOfType<GardenGame>();
 	
 	        if( !instance ) {
-	            GameObject inst = (GameObject)Resources.Load( "Prefabs/GameState" );
-	            instance = Instantiate(inst).GetComponent<GardenGame>();
+	            GameObject prefab = (GameObject)Resources.Load( "Prefabs/GameState" );
+	            instance = Instantiate(prefab).GetComponent<GardenGame>();
 	            DontDestroyOnLoad(instance.gameObject);
 	        }
 	    }
@@ -209,7 +209,7 @@ public class GardenGame : MonoBehaviour {
     SaveGame.CheckAutoSave(false);
 
     bool allowCheats = Debug.isDebugBuild;
-    BoardHandler bh = BoardHandler.Instance();
+    BoardHandler boardHandler = BoardHandler.Instance();
     GamePieceDefinition[] useItems = Instance().mDebugCheatItems;
     if (Instance().mGameState == GameState.Meta)
     {
@@ -221,7 +221,7 @@ public class GardenGame : MonoBehaviour {
     {
         if (allowCheats && Input.GetKey(KeyCode.LeftAlt) && Input.GetKeyUp(i.ToString()) && useItems.Length > i && useItems[i] != null)
         {
-            Inventory useInventory = bh != null ? bh.inventory : metaInventory;
+            Inventory useInventory = boardHandler != null ? boardHandler.inventory : metaInventory;
             if (mGameState == GameState.PregamePowerupSelect)
             {
                 useInventory = powerupInventory;

@@ -13,9 +13,9 @@ public class GlobalObjectVariables : MonoBehaviour
 		namedVariables.Clear();
 	}
 	
-	public static void SetGameVariable(string name, Object obj)
+	public static void SetGameVariable(string name, Object value)
 	{
-		namedVariables[name] = obj;
+		namedVariables[name] = value;
 	}
 	
 	public static void UnsetGameVariable(string name)

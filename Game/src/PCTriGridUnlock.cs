@@ -225,9 +225,9 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
 
 
         List<GridCoordTri> usedSpots = new List<GridCoordTri>();
-        foreach (PieceCount count1 in pieceTypeCount)
+        foreach (PieceCount pieceCount in pieceTypeCount)
         {
-            for (int i = 0; i < count1.count; i++)
+            for (int i = 0; i < pieceCount.count; i++)
             {             
                 // The loop below retries forever if every spot is used, so the total of piece
                 // counts plus blankCount must not exceed the number of grid cells.
@@ -252,7 +252,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                 }
 
                 patternOffsets.Add(offsets);
-                patternTypes.Add(count1.type);
+                patternTypes.Add(pieceCount.type);
 
                 //We determine the position based off the center, and the rotation based on where the piece is pointing to make it
                 //less confusing when reading it
@@ -261,19 +261,19 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                 // preview root's plane.
                 Vector3 position = (targetTransform.position - GridCenter.position) * .3f;
                 position.y = 0;
-                GameObject o = Instantiate(count1.hint, position + previewRoot.transform.position, targetTransform.rotation, previewRoot.transform);
-                previewObjs.Add(o);
+                GameObject previewObj = Instantiate(pieceCount.hint, position + previewRoot.transform.position, targetTransform.rotation, previewRoot.transform);
+                previewObjs.Add(previewObj);
             }
 
         }
 
         // Range(0, 3) is exclusive at the top, so the preview turns by 0, 60 or 120 degrees. This
         // draw also changes which blank cells are picked after it.
-        int rotationSeed = UnityEngine.Random.Range(0, 3);
+        int rotationSteps = UnityEngine.Random.Range(0, 3);
         Quaternion rotation = previewRoot.transform.localRotation;
         var euler = rotation.eulerAngles;
 
-        euler.y = (rotationSeed * 60);
+        euler.y = (rotationSteps * 60);
         rotation.eulerAngles = euler;
         previewRoot.transform.localRotation = rotation;
 
@@ -341,11 +341,11 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                     Vector3 aAxis = Quaternion.Euler(0, 30, 0) * new Vector3(0, 0, 1);
                     Vector3 bAxis = Quaternion.Euler(0, -30, 0) * new Vector3(0, 0, 1);
 
-                    Vector3 aDir = spot.position - rootCoordWorld;
+                    Vector3 spotDir = spot.position - rootCoordWorld;
 
-                    Vector3 aAxisStateLocation = Vector3.Project(aDir, aAxis);
+                    Vector3 aAxisStateLocation = Vector3.Project(spotDir, aAxis);
                     float aProjDistance = Vector3.Distance(Vector3.zero, aAxisStateLocation);
-                    float dotProduct = Vector3.Dot(aAxis, aDir);
+                    float dotProduct = Vector3.Dot(aAxis, spotDir);
                     // The a axis is negated when it points along the direction while the b axis is
                     // negated when it points away, so the two axes have opposite sign conventions.
                     if (dotProduct > 0)
@@ -353,9 +353,9 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                         aProjDistance = -aProjDistance;
                     }
 
-                    Vector3 bAxisStateLocation = Vector3.Project(aDir, bAxis);
+                    Vector3 bAxisStateLocation = Vector3.Project(spotDir, bAxis);
                     float bProjDistance = Vector3.Distance(Vector3.zero, bAxisStateLocation);
-                    dotProduct = Vector3.Dot(bAxis, aDir);
+                    dotProduct = Vector3.Dot(bAxis, spotDir);
                     if (dotProduct < 0)
                     {
                         bProjDistance = -bProjDistance;
@@ -368,16 +368,16 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                         Mathf.RoundToInt(bProjDistance / stepSize), 
                         Mathf.RoundToInt(aProjDistance / stepSize));
 
-                    Transform ocupied = null;
+                    Transform occupant = null;
                     // When two slots round to the same coordinate only the first is kept, so the
                     // second can never be matched.
-                    if(!gridLookup.TryGetValue(newGridCoord, out ocupied))
+                    if(!gridLookup.TryGetValue(newGridCoord, out occupant))
                     {
                         gridLookup.Add(newGridCoord, spot);
                     }
                     else
                     {
-                        Debug.LogError("Found duplicate item at grid coord when initializing triangle grid:" + newGridCoord.ToString(), ocupied);
+                        Debug.LogError("Found duplicate item at grid coord when initializing triangle grid:" + newGridCoord.ToString(), occupant);
 
                     }
                     flip = !flip;
@@ -438,21 +438,21 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
     IEnumerator UpdatePlanterStatus()
     {
         yield return new WaitForEndOfFrame();
-        int gemCount = 0;
+        int placedGemCount = 0;
         foreach (GamePiece_Planter planter in planters)
         {
             foreach (Transform spot in planter.childSlots)
             {
                 if (spot.GetComponentInChildren<GamePiece>() != null)
                 {
-                    gemCount++;
+                    placedGemCount++;
                 }
             }
         }
 
         // Only too many gems ends the check early. With fewer gems the match still fails, because
         // every offset must hold a gem.
-        if (patternOffsets == null || gemCount > patternOffsets.Count)
+        if (patternOffsets == null || placedGemCount > patternOffsets.Count)
         {
             //No need to check for matches unless we're sure this pattern has the right number of gems
             yield break;
@@ -521,22 +521,22 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
     {
         // Rotations 0 to 2 cycle the three coordinates. Rotations 3 to 5 use the same cycles
         // negated, which gives the other three of the six orientations.
-        for (int j = 0; j < 6; j++)
+        for (int rotation = 0; rotation < 6; rotation++)
         {
             bool matches = true;
-            // blanks is set when an offset lands off the grid, but it is never read.
-            bool blanks = false; //If, while checking for a match we find an emptysport on every match
+            // offGrid is set when an offset lands off the grid, but it is never read.
+            bool offGrid = false; //If, while checking for a match we find an emptysport on every match
             for (int i = 0; i < patternOffsets.Count; i++)
             {
-                GridCoordTri Adj = RotateTriCoord(patternOffsets[i], j);
+                GridCoordTri offset = RotateTriCoord(patternOffsets[i], rotation);
                 GridCoordTri final;
-                if (j < 3)
+                if (rotation < 3)
                 {
-                    final = startlocation + Adj;
+                    final = startlocation + offset;
                 }
                 else
                 {
-                    final = startlocation - Adj;
+                    final = startlocation - offset;
                 }
                 if (gridLookup.ContainsKey(final))
                 {
@@ -556,7 +556,7 @@ public class PCTriGridUnlock : PlanterCollectionUnlock
                 else
                 {
                     matches = false;
-                    blanks = true;
+                    offGrid = true;
                 }
 
             }

@@ -42,11 +42,11 @@ public partial class PlatformStandalone : MonoBehaviour, IPlatform
 
             for (int i = 0; i < fileNames.Length; i++)
             {
-                SaveFileInfo tempInfo = new SaveFileInfo();
+                SaveFileInfo info = new SaveFileInfo();
                 string path = fileNames[i];
 
-                tempInfo.filename = Path.GetFileName(path);
-                files.Add(tempInfo);
+                info.filename = Path.GetFileName(path);
+                files.Add(info);
             }
         }
 

@@ -364,10 +364,10 @@ public class SaveGame : MonoBehaviour
 		Reset();
 
 		// auto unlock everything
-		NavNode[] ns = FindObjectsOfType<NavNode>();
-		for (int i = 0; i < ns.Length; ++i)
+		NavNode[] navNodes = FindObjectsOfType<NavNode>();
+		for (int i = 0; i < navNodes.Length; ++i)
 		{
-			ns[i].DoUnlock(true);
+			navNodes[i].DoUnlock(true);
 		}
 
 		SetTutorialSaveKeys();
