@@ -84,8 +84,8 @@ public class GardenGame : MonoBehaviour {
 	        instance = FindObjectOfType<GardenGame>();
 	
 	        if( !instance ) {
-	            GameObject inst = (GameObject)Resources.Load( "Prefabs/GameState" );
-	            instance = Instantiate(inst).GetComponent<GardenGame>();
+	            GameObject prefab = (GameObject)Resources.Load( "Prefabs/GameState" );
+	            instance = Instantiate(prefab).GetComponent<GardenGame>();
 	            DontDestroyOnLoad(instance.gameObject);
 	        }
 	    }
@@ -167,7 +167,7 @@ public class GardenGame : MonoBehaviour {
 		switch( state )
 		{
         case GameState.LaunchScreen:
-          if((bool)BoardHandler.Instance())
+          if(BoardHandler.Instance())
             {              
 							BoardHandler.Instance().Cleanup();
             }
@@ -209,7 +209,7 @@ public class GardenGame : MonoBehaviour {
     SaveGame.CheckAutoSave(false);
 
     bool allowCheats = Debug.isDebugBuild;
-    BoardHandler bh = BoardHandler.Instance();
+    BoardHandler boardHandler = BoardHandler.Instance();
     GamePieceDefinition[] useItems = Instance().mDebugCheatItems;
     if (Instance().mGameState == GameState.Meta)
     {
@@ -221,7 +221,7 @@ public class GardenGame : MonoBehaviour {
     {
         if (allowCheats && Input.GetKey(KeyCode.LeftAlt) && Input.GetKeyUp(i.ToString()) && useItems.Length > i && useItems[i] != null)
         {
-            Inventory useInventory = bh != null ? bh.inventory : metaInventory;
+            Inventory useInventory = boardHandler != null ? boardHandler.inventory : metaInventory;
             if (mGameState == GameState.PregamePowerupSelect)
             {
                 useInventory = powerupInventory;
@@ -260,7 +260,7 @@ public class GardenGame : MonoBehaviour {
         if(Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown((KeyCode)i) && Input.GetKey(KeyCode.LeftAlt))
         {
           // Alpha1 has KeyCode value 49, so this gives 49 - 48 = slot 1.
-          int slot = i - 48;
+          int slot = i - (int)KeyCode.Alpha0;
           GameLoader.debugLoadSuffix = "_" + slot;
           GameLoader.DoGameReset(false, true);
           return;
@@ -270,7 +270,7 @@ public class GardenGame : MonoBehaviour {
       // Shift+1..9 without Alt saves to the debug slot with that number.
       for(int i = (int)KeyCode.Alpha1; i <= (int)KeyCode.Alpha9; ++i)
       {
-        int slot = i - 48;
+        int slot = i - (int)KeyCode.Alpha0;
         if(Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown((KeyCode)i) && !Input.GetKey(KeyCode.LeftAlt))
         {
             SaveGame.DebugSave("_" + slot);
@@ -288,8 +288,7 @@ public class GardenGame : MonoBehaviour {
   public void SetPaused(bool paused)
   {
     // Pause sets timeScale to 0 and unpause sets it to 1.
-    float tsc = paused ? 0 : 1;
-    Time.timeScale = tsc;
+    Time.timeScale = paused ? 0 : 1;
     
     // Audio does not care about timescale 0, so handle pausing the gameloop here too
     UIManager.Instance().SetPaused(paused);
@@ -316,7 +315,7 @@ public class GardenGame : MonoBehaviour {
 			underlyingGamepiece = defaultGameDef.mMonolithPrefab;
 		}
 		// The piece's own object is used when it has no preview prefab.
-		if( (bool)underlyingGamepiece.pieceDefinition.patternPreviewPrefab)
+		if( underlyingGamepiece.pieceDefinition.patternPreviewPrefab)
 		{
 			return underlyingGamepiece.pieceDefinition.patternPreviewPrefab;
 		}

@@ -34,20 +34,19 @@ public partial class PlatformStandalone : MonoBehaviour, IPlatform
     /// </summary>
     public List<SaveFileInfo> GetFileList()
     {
-        string directoryLocation = m_SaveDirectory;
         List<SaveFileInfo> files = new List<SaveFileInfo>();
 
-        if (Directory.Exists(directoryLocation))
+        if (Directory.Exists(m_SaveDirectory))
         {
-            string[] fileNames = Directory.GetFiles(directoryLocation);
+            string[] fileNames = Directory.GetFiles(m_SaveDirectory);
 
             for (int i = 0; i < fileNames.Length; i++)
             {
-                SaveFileInfo tempInfo = new SaveFileInfo();
+                SaveFileInfo info = new SaveFileInfo();
                 string path = fileNames[i];
 
-                tempInfo.filename = Path.GetFileName(path);
-                files.Add(tempInfo);
+                info.filename = Path.GetFileName(path);
+                files.Add(info);
             }
         }
 
