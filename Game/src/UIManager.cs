@@ -276,8 +276,8 @@ public class UIManager : MonoBehaviour
     void TurnOnDebugScreen()
     {
         Debug.Log("TurnOnDebugScreen");
-        var debugData = Camera.main.gameObject.GetComponent<DebugScreen>();
-        if (!debugData)
+        var debugScreen = Camera.main.gameObject.GetComponent<DebugScreen>();
+        if (!debugScreen)
         {
             Camera.main.gameObject.AddComponent<DebugScreen>();
         }

@@ -233,9 +233,9 @@ public class UIScreen_Launch : UIScreen_Base
 
     void GemsCheat()
     {
-        int red1 = SaveGame.GetInt("inv_RedTriGemPickup", 0);
+        int redGems = SaveGame.GetInt("inv_RedTriGemPickup", 0);
         // This adds 20 to the saved count, then reloads inventories so the new value shows.
-        SaveGame.SetInt("inv_RedTriGemPickup", 20 + red1);
+        SaveGame.SetInt("inv_RedTriGemPickup", 20 + redGems);
         AudioManager.Instance().Event_MeterCountUp();
 
         GardenGame.Instance().ReloadInventories();
