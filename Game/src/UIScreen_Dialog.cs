@@ -12,7 +12,7 @@ public class UIScreen_Dialog : MonoBehaviour
     public float mElapsedTime;
 
     public delegate void ClickCallback();
-    ClickCallback mCallbacks;
+    ClickCallback mCallback;
 
     public string mOriginalText;
 
@@ -56,7 +56,7 @@ public class UIScreen_Dialog : MonoBehaviour
         }
 
         // the new dialog's callback replaces the earlier one's
-        mCallbacks = callback;
+        mCallback = callback;
 
         // display button
         mButton.SetActive(true);
@@ -80,8 +80,8 @@ public class UIScreen_Dialog : MonoBehaviour
     public void BTN_OK()
     {
         // perform callbacks
-        if (mCallbacks != null)
-            mCallbacks();
+        if (mCallback != null)
+            mCallback();
         HideDialog();
     }
 }
