@@ -93,9 +93,9 @@ public class UIScreen_Playing : MonoBehaviour
 
 	public void UpdatePointChange(int points)
 	{
-		GameObject t = GameObject.Instantiate(addCounterTemplate, this.scoreParent.transform);
-		t.SetActive(true);
-		Text textComp = t.GetComponent<Text>();
+		GameObject popup = GameObject.Instantiate(addCounterTemplate, this.scoreParent.transform);
+		popup.SetActive(true);
+		Text textComp = popup.GetComponent<Text>();
 		
         // Formats with digit grouping; positive values get a plus sign, zero and negatives do not.
         string pointText = points.ToString("n0");
@@ -108,8 +108,8 @@ public class UIScreen_Playing : MonoBehaviour
 
 		// The pop-up waits half a second, then fades over 0.5 s while sliding to the score's x
 		// over 1 s; it is destroyed only when the slide ends.
-		Sequence s = DOTween.Sequence().AppendInterval(0.5f).Append(textComp.DOFade(0.0f, 0.5f)).OnComplete(() => {});
-		Sequence s2 = DOTween.Sequence().AppendInterval(0.5f).Append(t.transform.DOMoveX(scoreParent.transform.position.x, 1.0f)).OnComplete(() => { GameObject.Destroy(t); });
+		Sequence fade = DOTween.Sequence().AppendInterval(0.5f).Append(textComp.DOFade(0.0f, 0.5f)).OnComplete(() => {});
+		Sequence slide = DOTween.Sequence().AppendInterval(0.5f).Append(popup.transform.DOMoveX(scoreParent.transform.position.x, 1.0f)).OnComplete(() => { GameObject.Destroy(popup); });
 	}
 	
 	public void UpdateScore(int seeds)

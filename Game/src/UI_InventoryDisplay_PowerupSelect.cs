@@ -34,24 +34,24 @@ public class UI_InventoryDisplay_PowerupSelect : UI_InventoryDisplay
     {
         for (int i = 0; i < this.inventoryItems.Count; i++)
         {
-            UI_InventoryItemDisplay uI_InventoryItemDisplay = this.inventoryItems[i];
+            UI_InventoryItemDisplay itemDisplay = this.inventoryItems[i];
             bool flag = false;
             // The cost added per item is zero, so this check only fails when energy is already
             // below the running currentEnergyCost.
-            bool flag2 = uI_InventoryItemDisplay != null && !flag && this.currentEnergyCost + 0 <= GardenGame.Instance().GetEnergy();
+            bool canEnable = itemDisplay != null && !flag && this.currentEnergyCost + 0 <= GardenGame.Instance().GetEnergy();
             // An item the board inventory already holds stays disabled, which stops the same
             // power-up being added twice.
-            if (uI_InventoryItemDisplay != null && BoardHandler.Instance().inventory.HasAtLeastOne(uI_InventoryItemDisplay.itemDefinition))
+            if (itemDisplay != null && BoardHandler.Instance().inventory.HasAtLeastOne(itemDisplay.itemDefinition))
             {
-                flag2 = false;
+                canEnable = false;
             }
             // The item being dragged is disabled while the drag lasts, so no second copy can be
             // started.
-            if (uI_InventoryItemDisplay != null && UI_InventoryDisplay.currentDraggedItem != null && UI_InventoryDisplay.currentDraggedItem.itemDefinition == uI_InventoryItemDisplay.itemDefinition)
+            if (itemDisplay != null && UI_InventoryDisplay.currentDraggedItem != null && UI_InventoryDisplay.currentDraggedItem.itemDefinition == itemDisplay.itemDefinition)
             {
-                flag2 = false;
+                canEnable = false;
             }
-            if (flag2)
+            if (canEnable)
             {
                 this.EnableItem(i);
             }
