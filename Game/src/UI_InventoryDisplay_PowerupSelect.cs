@@ -35,10 +35,9 @@ public class UI_InventoryDisplay_PowerupSelect : UI_InventoryDisplay
         for (int i = 0; i < this.inventoryItems.Count; i++)
         {
             UI_InventoryItemDisplay itemDisplay = this.inventoryItems[i];
-            bool flag = false;
             // The cost added per item is zero, so this check only fails when energy is already
             // below the running currentEnergyCost.
-            bool canEnable = itemDisplay != null && !flag && this.currentEnergyCost + 0 <= GardenGame.Instance().GetEnergy();
+            bool canEnable = itemDisplay != null && this.currentEnergyCost + 0 <= GardenGame.Instance().GetEnergy();
             // An item the board inventory already holds stays disabled, which stops the same
             // power-up being added twice.
             if (itemDisplay != null && BoardHandler.Instance().inventory.HasAtLeastOne(itemDisplay.itemDefinition))
@@ -90,12 +89,11 @@ public class UI_InventoryDisplay_PowerupSelect : UI_InventoryDisplay
         GuideCreature guideCreature = BoardHandler.Instance().roundData.creature;
         if (guideCreature)
         {
-            int num = this.currentEnergyCost;
             // A zero or negative total leaves energy untouched, so cancelling every pick never
             // refunds.
-            if (num > 0)
+            if (this.currentEnergyCost > 0)
             {
-				int newEnergyAmt = GardenGame.Instance().GetEnergy() - num;
+				int newEnergyAmt = GardenGame.Instance().GetEnergy() - this.currentEnergyCost;
                 GardenGame.Instance().SetEnergy(newEnergyAmt, true, true);
             }
             guideCreature.EndThoughtBubble();
