@@ -103,8 +103,8 @@ public class UI_InventoryDisplay_PowerupSelect : UI_InventoryDisplay
     public void EnableDraggedDescription(UI_InventoryItemDisplay item)
     {
         this.descriptionRoot.SetActive(true);
-        description.text = (string)(item.itemDefinition.description);
-        this.powerupName.text = (string)(item.itemDefinition.displayName);
+        description.text = item.itemDefinition.description;
+        this.powerupName.text = item.itemDefinition.displayName;
         this.currentlyDisplayed = item;
     }
 
