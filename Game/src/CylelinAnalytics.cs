@@ -186,13 +186,13 @@ public class CylelinAnalytics : MonoBehaviour
         {
             // For Firebase, parentheses become underscores and spaces are removed before the name
             // is used as an event name.
-            string n = unlocked.Replace("(", "_");
-            n = n.Replace(")", "_");
-            n = n.Replace(" ", string.Empty);
+            string cleanName = unlocked.Replace("(", "_");
+            cleanName = cleanName.Replace(")", "_");
+            cleanName = cleanName.Replace(" ", string.Empty);
             
             // Firebase receives the value in minutes as a double. Unity receives the float value
             // in the dictionary.
-            FirebaseAnalytics.LogEvent(type + "_" + n, "playtime_minutes", playtimeSeconds / 60.0);
+            FirebaseAnalytics.LogEvent(type + "_" + cleanName, "playtime_minutes", playtimeSeconds / 60.0);
         }
     }
 
@@ -232,10 +232,10 @@ public class CylelinAnalytics : MonoBehaviour
     /// </summary>
     public static void AddToCumulativeStat(string key,float value)
     {
-        double cVal;
-        if(roundTotals.TryGetValue(key,out cVal))
+        double currentTotal;
+        if(roundTotals.TryGetValue(key,out currentTotal))
         {
-            roundTotals[key] = (float)cVal + value;
+            roundTotals[key] = (float)currentTotal + value;
         }
         else
         {
@@ -258,15 +258,15 @@ public class CylelinAnalytics : MonoBehaviour
         Parameter[] parameters = new Parameter[roundTotals.Count];
 
         int i=0;
-        foreach (string k in roundTotals.Keys)
+        foreach (string key in roundTotals.Keys)
         {
-            jdict.Add(k, roundTotals[k]);
-            parameters[i] = new Parameter(k.ToLower(), roundTotals[k]);
+            jdict.Add(key, roundTotals[key]);
+            parameters[i] = new Parameter(key.ToLower(), roundTotals[key]);
             i++;
         }
 
-        AnalyticsResult res = Analytics.CustomEvent(ROUND_END, jdict);
-        Debug.Log("Custom Event: " + res);
+        AnalyticsResult result = Analytics.CustomEvent(ROUND_END, jdict);
+        Debug.Log("Custom Event: " + result);
         Analytics.FlushEvents();
         if(mFirebaseInitalized)
         {

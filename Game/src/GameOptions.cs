@@ -78,8 +78,8 @@ public class GameOptions : MonoBehaviour
     /// </summary>
     public static void SetQualityLevel(int qualityLevel, bool save = true)
     {
-        int hq = QualitySettings.names.Length - 1;
-        int idx = Mathf.Clamp(qualityLevel, 0, hq);
+        int highestLevel = QualitySettings.names.Length - 1;
+        int idx = Mathf.Clamp(qualityLevel, 0, highestLevel);
         qualityLevel = (int)idx;
         GameOptions.qualityLevel = idx;
         Debug.Log("Setting quality level: " + QualitySettings.names[qualityLevel]);

@@ -92,7 +92,7 @@ namespace ITBugReporter
 		{
 			CaptureBugScreenshot();
 
-			StartCoroutine(WaitAFrameAndShow());
+			StartCoroutine(WaitAFrame());
 		}
 
 		/// <summary>
@@ -109,16 +109,16 @@ namespace ITBugReporter
 			int resHeight = cam.pixelHeight;
 
 			// WARNING: This can cause a crash if the resSize is too large. On test Hero 5 this trigged at 1000 by 1000?
-			RenderTexture rt = new RenderTexture(resWidth, resHeight, 32, RenderTextureFormat.ARGB32);
+			RenderTexture renderTexture = new RenderTexture(resWidth, resHeight, 32, RenderTextureFormat.ARGB32);
 			// targetTexture must be cleared afterwards, or the camera keeps rendering offscreen.
-			cam.targetTexture = rt;
+			cam.targetTexture = renderTexture;
 			Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
 
 			// Render target texture to 2D
 			cam.Render();
 
 			// Copy our render to an actual texture
-			RenderTexture.active = rt;
+			RenderTexture.active = renderTexture;
 			// ReadPixels reads from RenderTexture.active, which is set just above.
 			screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
 			screenShot.Apply();
@@ -129,7 +129,7 @@ namespace ITBugReporter
 			cam.targetTexture = null;
 			RenderTexture.active = null;
 			// Only the render texture is freed. The Texture2D lives on as the preview.
-			Destroy(rt);
+			Destroy(renderTexture);
 
 			// Encode to bytes
 			byte[] png = screenShot.EncodeToPNG();
@@ -152,7 +152,7 @@ namespace ITBugReporter
 		}
 
 		// NOTE: Wait a frame so screenshot is not blurred by the UI panel in background
-		private IEnumerator WaitAFrameAndShow()
+		private IEnumerator WaitAFrame()
 		{
 			yield return null;
 		}
@@ -223,9 +223,9 @@ namespace ITBugReporter
 				// Save to the persistent data path as debug_save_1.bin
 				SaveGame.DebugSave("_1");
 				
-				string fileloc = Application.persistentDataPath + "/debug_save_1.bin";
+				string savePath = Application.persistentDataPath + "/debug_save_1.bin";
 				
-				FileStream stream = File.OpenRead(fileloc);
+				FileStream stream = File.OpenRead(savePath);
 				
 				var data = new Byte[stream.Length];
 				stream.Read(data, 0, (int)stream.Length);
@@ -308,12 +308,12 @@ namespace ITBugReporter
 			Dictionary<string, Dictionary<string, object>> info =
 				SRServiceManager.GetService<ISystemInformationService>().CreateReport(false);
 
-			foreach (KeyValuePair<string, Dictionary<string, object>> kvp in info)
+			foreach (KeyValuePair<string, Dictionary<string, object>> section in info)
 			{
-				foreach (KeyValuePair<string, object> kvp1 in kvp.Value)
+				foreach (KeyValuePair<string, object> entry in section.Value)
 				{
 					// One line per entry, as "section : key, value".
-					stringBuilder.AppendLine(kvp.Key + " : " + kvp1.Key + ", " + kvp1.Value);
+					stringBuilder.AppendLine(section.Key + " : " + entry.Key + ", " + entry.Value);
 				}
 			}
 
