@@ -80,7 +80,7 @@ public class GameOptions : MonoBehaviour
     {
         int highestLevel = QualitySettings.names.Length - 1;
         int idx = Mathf.Clamp(qualityLevel, 0, highestLevel);
-        qualityLevel = (int)idx;
+        qualityLevel = idx;
         GameOptions.qualityLevel = idx;
         Debug.Log("Setting quality level: " + QualitySettings.names[qualityLevel]);
 
@@ -127,10 +127,8 @@ public class GameOptions : MonoBehaviour
             // is -80 + 0.866 * 80 ≈ -10.7 dB. 0 gives h = 0 (-80 dB), and 100 gives h = 1 (0 dB).
             percent /= 100f;
 
-            float a = 1f;
             float b = percent - 1f;
-            float c = b;
-            float h = Mathf.Sqrt(a - b * c);
+            float h = Mathf.Sqrt(1f - b * b);
 
             decibels = Mathf.Lerp(MIN_DB, 0f, h);
         }
@@ -165,10 +163,8 @@ public class GameOptions : MonoBehaviour
         {
             percent /= 100f;
 
-            float a = 1f;
             float b = percent - 1f;
-            float c = b;
-            float h = Mathf.Sqrt(a - b * c);
+            float h = Mathf.Sqrt(1f - b * b);
 
             decibels = Mathf.Lerp(MIN_DB, 0f, h);
         }

@@ -139,7 +139,7 @@ namespace ITBugReporter
 			{
 				Destroy(screenshotPreview.texture);
 			}
-			screenshotPreview.texture = screenShot as Texture;
+			screenshotPreview.texture = screenShot;
 
 			// Return PNG bytes
 			return png;
