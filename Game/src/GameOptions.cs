@@ -130,7 +130,7 @@ public class GameOptions : MonoBehaviour
             float b = percent - 1f;
             float h = Mathf.Sqrt(1f - b * b);
 
-            decibels = Mathf.Lerp(MIN_DB, 0f, h);
+            decibels = Mathf.Lerp(MIN_DB, MAX_DB, h);
         }
 
         // SetFloat returns false when the mixer has no exposed parameter with this name. In that
@@ -166,7 +166,7 @@ public class GameOptions : MonoBehaviour
             float b = percent - 1f;
             float h = Mathf.Sqrt(1f - b * b);
 
-            decibels = Mathf.Lerp(MIN_DB, 0f, h);
+            decibels = Mathf.Lerp(MIN_DB, MAX_DB, h);
         }
 
         // Only the "Music" result is checked. A failure on "PhonographMusic" is not reported.
