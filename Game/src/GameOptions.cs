@@ -78,9 +78,9 @@ public class GameOptions : MonoBehaviour
     /// </summary>
     public static void SetQualityLevel(int qualityLevel, bool save = true)
     {
-        int hq = QualitySettings.names.Length - 1;
-        int idx = Mathf.Clamp(qualityLevel, 0, hq);
-        qualityLevel = (int)idx;
+        int highestLevel = QualitySettings.names.Length - 1;
+        int idx = Mathf.Clamp(qualityLevel, 0, highestLevel);
+        qualityLevel = idx;
         GameOptions.qualityLevel = idx;
         Debug.Log("Setting quality level: " + QualitySettings.names[qualityLevel]);
 
@@ -127,12 +127,10 @@ public class GameOptions : MonoBehaviour
             // is -80 + 0.866 * 80 ≈ -10.7 dB. 0 gives h = 0 (-80 dB), and 100 gives h = 1 (0 dB).
             percent /= 100f;
 
-            float a = 1f;
             float b = percent - 1f;
-            float c = b;
-            float h = Mathf.Sqrt(a - b * c);
+            float h = Mathf.Sqrt(1f - b * b);
 
-            decibels = Mathf.Lerp(MIN_DB, 0f, h);
+            decibels = Mathf.Lerp(MIN_DB, MAX_DB, h);
         }
 
         // SetFloat returns false when the mixer has no exposed parameter with this name. In that
@@ -165,12 +163,10 @@ public class GameOptions : MonoBehaviour
         {
             percent /= 100f;
 
-            float a = 1f;
             float b = percent - 1f;
-            float c = b;
-            float h = Mathf.Sqrt(a - b * c);
+            float h = Mathf.Sqrt(1f - b * b);
 
-            decibels = Mathf.Lerp(MIN_DB, 0f, h);
+            decibels = Mathf.Lerp(MIN_DB, MAX_DB, h);
         }
 
         // Only the "Music" result is checked. A failure on "PhonographMusic" is not reported.
