@@ -204,11 +204,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(saveFile3, reader);
 					obj = saveFile3;
 				}
-				global::BoardSerialization.GameRecord boardState = obj.boardState;
 				global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 				// Existing boardState is handed in, so incoming fields merge into it rather than
 				// replacing it. The result is assigned back in case a new record was created.
-				global::BoardSerialization.GameRecord gameRecord = global::SaveFileSerializer.Read(boardState, reader);
+				global::BoardSerialization.GameRecord gameRecord = global::SaveFileSerializer.Read(obj.boardState, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(token3, reader);
 				if (gameRecord != null)
 				{
@@ -329,8 +328,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord, reader);
 					obj = gameRecord;
 				}
-				int m_GameMode = reader.ReadInt32();
-				obj.m_GameMode = m_GameMode;
+				obj.m_GameMode = reader.ReadInt32();
 				continue;
 			}
 			case 2:
@@ -341,8 +339,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord2, reader);
 					obj = gameRecord2;
 				}
-				int m_SerializationVersion = reader.ReadInt32();
-				obj.m_SerializationVersion = m_SerializationVersion;
+				obj.m_SerializationVersion = reader.ReadInt32();
 				continue;
 			}
 			case 3:
@@ -368,11 +365,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord4, reader);
 					obj = gameRecord4;
 				}
-				global::BoardSerialization.BoardState m_StartingState = obj.m_StartingState;
 				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 				// Passes the existing starting state so the read merges into it, as for the
 				// current state below.
-				global::BoardSerialization.BoardState boardState = global::SaveFileSerializer.Read(m_StartingState, reader);
+				global::BoardSerialization.BoardState boardState = global::SaveFileSerializer.Read(obj.m_StartingState, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 				if (boardState != null)
 				{
@@ -388,9 +384,8 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord5, reader);
 					obj = gameRecord5;
 				}
-				global::BoardSerialization.BoardState m_CurrentState = obj.m_CurrentState;
 				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				global::BoardSerialization.BoardState boardState2 = global::SaveFileSerializer.Read(m_CurrentState, reader);
+				global::BoardSerialization.BoardState boardState2 = global::SaveFileSerializer.Read(obj.m_CurrentState, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
 				if (boardState2 != null)
 				{
@@ -418,13 +413,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				int fieldNumber2 = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.EventDef> list2 = m_Events;
 					global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Events are appended in wire order; nothing removes earlier entries, so
 					// reading into a populated record extends it.
 					global::BoardSerialization.EventDef eventDef = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventDef), reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(token3, reader);
-					list2.Add(eventDef);
+					m_Events.Add(eventDef);
 				}
 				while (reader.TryReadFieldHeader(fieldNumber2));
 				// If the list already existed, entries were appended in place and nothing needs
@@ -454,11 +448,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				int fieldNumber3 = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters> list4 = m_EventExtraParameters;
 					global::ProtoBuf.SubItemToken token4 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.EventExtraParameters eventExtraParameters = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventExtraParameters), reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(token4, reader);
-					list4.Add(eventExtraParameters);
+					m_EventExtraParameters.Add(eventExtraParameters);
 				}
 				while (reader.TryReadFieldHeader(fieldNumber3));
 				// Same rule as for events: only a list created here is assigned back; an existing
@@ -599,13 +592,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				int fieldNumber2 = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.PlacedPieceInfo> list2 = m_PieceInfo;
 					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Every list element starts from the default, not from any existing element,
 					// so duplicates append rather than merge.
 					global::BoardSerialization.PlacedPieceInfo placedPieceInfo = global::SaveFileSerializer.Read(default(global::BoardSerialization.PlacedPieceInfo), reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
-					list2.Add(placedPieceInfo);
+					m_PieceInfo.Add(placedPieceInfo);
 				}
 				while (reader.TryReadFieldHeader(fieldNumber2));
 				// Same rule as the event lists: only a list created here is assigned back; an
@@ -634,11 +626,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				int fieldNumber3 = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem> list4 = m_Inventory;
 					global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.InventoryItem inventoryItem = global::SaveFileSerializer.Read(default(global::BoardSerialization.InventoryItem), reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
-					list4.Add(inventoryItem);
+					m_Inventory.Add(inventoryItem);
 				}
 				while (reader.TryReadFieldHeader(fieldNumber3));
 				// Same rule as the piece list: only a list created here is assigned back; an
@@ -658,8 +649,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState3, reader);
 					obj = boardState3;
 				}
-				int m_Score = reader.ReadInt32();
-				obj.m_Score = m_Score;
+				obj.m_Score = reader.ReadInt32();
 				continue;
 			}
 			case 4:
@@ -670,8 +660,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState4, reader);
 					obj = boardState4;
 				}
-				ushort turnsTaken = reader.ReadUInt16();
-				obj.turnsTaken = turnsTaken;
+				obj.turnsTaken = reader.ReadUInt16();
 				continue;
 			}
 			case 5:
@@ -682,8 +671,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState5, reader);
 					obj = boardState5;
 				}
-				ushort turnsLeft = reader.ReadUInt16();
-				obj.turnsLeft = turnsLeft;
+				obj.turnsLeft = reader.ReadUInt16();
 				continue;
 			}
 			case 6:
@@ -694,8 +682,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState6, reader);
 					obj = boardState6;
 				}
-				float rabbitChance = reader.ReadSingle();
-				obj.rabbitChance = rabbitChance;
+				obj.rabbitChance = reader.ReadSingle();
 				continue;
 			}
 			case 7:
@@ -706,8 +693,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState7, reader);
 					obj = boardState7;
 				}
-				float armadilloChance = reader.ReadSingle();
-				obj.armadilloChance = armadilloChance;
+				obj.armadilloChance = reader.ReadSingle();
 				continue;
 			}
 			case 8:
@@ -718,8 +704,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState8, reader);
 					obj = boardState8;
 				}
-				byte currentPatternIndex = reader.ReadByte();
-				obj.currentPatternIndex = currentPatternIndex;
+				obj.currentPatternIndex = reader.ReadByte();
 				continue;
 			}
 			case 9:
@@ -730,8 +715,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState9, reader);
 					obj = boardState9;
 				}
-				byte currentPatternType = reader.ReadByte();
-				obj.currentPatternType = currentPatternType;
+				obj.currentPatternType = reader.ReadByte();
 				continue;
 			}
 			case 10:
@@ -742,8 +726,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState10, reader);
 					obj = boardState10;
 				}
-				int currentPatternDifficulty = reader.ReadInt32();
-				obj.currentPatternDifficulty = currentPatternDifficulty;
+				obj.currentPatternDifficulty = reader.ReadInt32();
 				continue;
 			}
 			}
@@ -797,14 +780,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte mStartPosition = reader.ReadByte();
-				obj.mStartPosition = mStartPosition;
+				obj.mStartPosition = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte mEndPosition = reader.ReadByte();
-				obj.mEndPosition = mEndPosition;
+				obj.mEndPosition = reader.ReadByte();
 				continue;
 			}
 			}
@@ -841,14 +822,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte mParm = reader.ReadByte();
-				obj.mParm1 = mParm;
+				obj.mParm1 = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte mParm2 = reader.ReadByte();
-				obj.mParm2 = mParm2;
+				obj.mParm2 = reader.ReadByte();
 				continue;
 			}
 			}
@@ -900,26 +879,22 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte m_PieceType = reader.ReadByte();
-				obj.m_PieceType = m_PieceType;
+				obj.m_PieceType = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte m_GridIndex = reader.ReadByte();
-				obj.m_GridIndex = m_GridIndex;
+				obj.m_GridIndex = reader.ReadByte();
 				continue;
 			}
 			case 3:
 			{
-				uint m_State = reader.ReadUInt32();
-				obj.m_State1 = m_State;
+				obj.m_State1 = reader.ReadUInt32();
 				continue;
 			}
 			case 4:
 			{
-				uint m_State2 = reader.ReadUInt32();
-				obj.m_State2 = m_State2;
+				obj.m_State2 = reader.ReadUInt32();
 				continue;
 			}
 			}
@@ -962,20 +937,17 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte m_PieceType = reader.ReadByte();
-				obj.m_PieceType = m_PieceType;
+				obj.m_PieceType = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte m_Count = reader.ReadByte();
-				obj.m_Count = m_Count;
+				obj.m_Count = reader.ReadByte();
 				continue;
 			}
 			case 3:
 			{
-				byte m_InventoryIndex = reader.ReadByte();
-				obj.m_InventoryIndex = m_InventoryIndex;
+				obj.m_InventoryIndex = reader.ReadByte();
 				continue;
 			}
 			}
