@@ -59,32 +59,32 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		global::System.Collections.Generic.Dictionary<string, int> intValues = obj.intValues;
 		if (intValues != null)
 		{
-			foreach (global::System.Collections.Generic.KeyValuePair<string, int> item2 in intValues)
+			foreach (global::System.Collections.Generic.KeyValuePair<string, int> item in intValues)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				string key2 = item2.Key;
-				switch (key2)
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				string key = item.Key;
+				switch (key)
 				{
 				default:
-					if (key2 != "")
+					if (key != "")
 					{
 						global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, writer);
-						global::ProtoBuf.ProtoWriter.WriteString(key2, writer);
+						global::ProtoBuf.ProtoWriter.WriteString(key, writer);
 					}
 					break;
 				case null:
 					break;
 				}
-				int value2 = item2.Value;
-				// Zero is omitted. The reader starts value2 at 0, so an entry such as ("x", 0)
+				int value = item.Value;
+				// Zero is omitted. The reader starts value at 0, so an entry such as ("x", 0)
 				// still round-trips as an entry with key only.
-				if (value2 != 0)
+				if (value != 0)
 				{
 					global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, writer);
-					global::ProtoBuf.ProtoWriter.WriteInt32(value2, writer);
+					global::ProtoBuf.ProtoWriter.WriteInt32(value, writer);
 				}
-				global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		global::BoardSerialization.GameRecord boardState = obj.boardState;
@@ -93,9 +93,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.String, writer);
 			// The instance is passed, unlike map entries which pass null, so the writer can track
 			// this object while it is nested.
-			global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoWriter.StartSubItem(boardState, writer);
+			global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(boardState, writer);
 			global::SaveFileSerializer.Write(boardState, writer);
-			global::ProtoBuf.ProtoWriter.EndSubItem(token3, writer);
+			global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 		}
 		// Re-emits unknown fields captured during Read, so a save written by a build with more
 		// fields keeps them through a load/save cycle. This applies only to the top level; nested
@@ -135,10 +135,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					string key = "";
 					string value = "";
 					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					int fieldNumber2;
-					while ((fieldNumber2 = reader.ReadFieldHeader()) > 0)
+					int entryFieldNumber;
+					while ((entryFieldNumber = reader.ReadFieldHeader()) > 0)
 					{
-						switch (fieldNumber2)
+						switch (entryFieldNumber)
 						{
 						default:
 							reader.SkipField();
@@ -173,27 +173,27 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				}
 				do
 				{
-					string key2 = "";
-					int value2 = 0;
-					global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					int fieldNumber3;
-					while ((fieldNumber3 = reader.ReadFieldHeader()) > 0)
+					string key = "";
+					int value = 0;
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					int entryFieldNumber;
+					while ((entryFieldNumber = reader.ReadFieldHeader()) > 0)
 					{
-						switch (fieldNumber3)
+						switch (entryFieldNumber)
 						{
 						default:
 							reader.SkipField();
 							break;
 						case 1:
-							key2 = reader.ReadString();
+							key = reader.ReadString();
 							break;
 						case 2:
-							value2 = reader.ReadInt32();
+							value = reader.ReadInt32();
 							break;
 						}
 					}
-					global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
-					intValues[key2] = value2;
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
+					intValues[key] = value;
 				}
 				while (reader.TryReadFieldHeader(2));
 				continue;
@@ -278,9 +278,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		if (m_CurrentState != null)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.String, writer);
-			global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(m_CurrentState, writer);
+			global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(m_CurrentState, writer);
 			global::SaveFileSerializer.Write(m_CurrentState, writer);
-			global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+			global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 		}
 		// Each event is its own field-6 sub-message, so list order is the order on the wire and is
 		// kept on read. Events and extra parameters are separate repeated fields; their pairing is
@@ -291,20 +291,20 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			foreach (global::BoardSerialization.EventDef item in m_Events)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
 				global::SaveFileSerializer.Write(item, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token3, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters> m_EventExtraParameters = obj.m_EventExtraParameters;
 		if (m_EventExtraParameters != null)
 		{
-			foreach (global::BoardSerialization.EventExtraParameters item2 in m_EventExtraParameters)
+			foreach (global::BoardSerialization.EventExtraParameters item in m_EventExtraParameters)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token4 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				global::SaveFileSerializer.Write(item2, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token4, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::SaveFileSerializer.Write(item, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 	}
@@ -384,9 +384,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord5, reader);
 					obj = gameRecord5;
 				}
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 				global::BoardSerialization.BoardState boardState2 = global::SaveFileSerializer.Read(obj.m_CurrentState, reader);
-				global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
+				global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 				if (boardState2 != null)
 				{
 					obj.m_CurrentState = boardState2;
@@ -410,17 +410,17 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				// The field number is captured so the inner loop keeps consuming back-to-back
 				// entries of this same repeated field. Entries that arrive later, split by other
 				// fields, re-enter this case and append to the same list.
-				int fieldNumber2 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Events are appended in wire order; nothing removes earlier entries, so
 					// reading into a populated record extends it.
 					global::BoardSerialization.EventDef eventDef = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventDef), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token3, reader);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 					m_Events.Add(eventDef);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber2));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// If the list already existed, entries were appended in place and nothing needs
 				// assigning. Only a list created here is stored back, so a caller-supplied list
 				// keeps its identity across a merge.
@@ -445,15 +445,15 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_EventExtraParameters = new global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters>();
 				}
-				int fieldNumber3 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::ProtoBuf.SubItemToken token4 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.EventExtraParameters eventExtraParameters = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventExtraParameters), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token4, reader);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 					m_EventExtraParameters.Add(eventExtraParameters);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber3));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as for events: only a list created here is assigned back; an existing
 				// list was extended in place.
 				list3 = ((list3 == m_EventExtraParameters) ? null : m_EventExtraParameters);
@@ -505,12 +505,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem> m_Inventory = obj.m_Inventory;
 		if (m_Inventory != null)
 		{
-			foreach (global::BoardSerialization.InventoryItem item2 in m_Inventory)
+			foreach (global::BoardSerialization.InventoryItem item in m_Inventory)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				global::SaveFileSerializer.Write(item2, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::SaveFileSerializer.Write(item, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		int m_Score = obj.m_Score;
@@ -589,7 +589,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_PieceInfo = new global::System.Collections.Generic.List<global::BoardSerialization.PlacedPieceInfo>();
 				}
-				int fieldNumber2 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
 					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
@@ -599,7 +599,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 					m_PieceInfo.Add(placedPieceInfo);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber2));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as the event lists: only a list created here is assigned back; an
 				// existing list was extended in place.
 				list = ((list == m_PieceInfo) ? null : m_PieceInfo);
@@ -623,15 +623,15 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_Inventory = new global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem>();
 				}
-				int fieldNumber3 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.InventoryItem inventoryItem = global::SaveFileSerializer.Read(default(global::BoardSerialization.InventoryItem), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 					m_Inventory.Add(inventoryItem);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber3));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as the piece list: only a list created here is assigned back; an
 				// existing list was extended in place.
 				list3 = ((list3 == m_Inventory) ? null : m_Inventory);
@@ -796,11 +796,11 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 
 	private static void Write(global::BoardSerialization.EventExtraParameters obj, global::ProtoBuf.ProtoWriter writer)
 	{
-		byte mParm = obj.mParm1;
-		if (mParm != 0)
+		byte mParm1 = obj.mParm1;
+		if (mParm1 != 0)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, writer);
-			global::ProtoBuf.ProtoWriter.WriteByte(mParm, writer);
+			global::ProtoBuf.ProtoWriter.WriteByte(mParm1, writer);
 		}
 		byte mParm2 = obj.mParm2;
 		if (mParm2 != 0)
@@ -852,11 +852,11 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		}
 		// Two independent 32-bit words written as unsigned varints. Values at or above 2^28 take
 		// five bytes.
-		uint m_State = obj.m_State1;
-		if (m_State != 0)
+		uint m_State1 = obj.m_State1;
+		if (m_State1 != 0)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, writer);
-			global::ProtoBuf.ProtoWriter.WriteUInt32(m_State, writer);
+			global::ProtoBuf.ProtoWriter.WriteUInt32(m_State1, writer);
 		}
 		uint m_State2 = obj.m_State2;
 		if (m_State2 != 0)
