@@ -59,32 +59,32 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		global::System.Collections.Generic.Dictionary<string, int> intValues = obj.intValues;
 		if (intValues != null)
 		{
-			foreach (global::System.Collections.Generic.KeyValuePair<string, int> item2 in intValues)
+			foreach (global::System.Collections.Generic.KeyValuePair<string, int> item in intValues)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				string key2 = item2.Key;
-				switch (key2)
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				string key = item.Key;
+				switch (key)
 				{
 				default:
-					if (key2 != "")
+					if (key != "")
 					{
 						global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, writer);
-						global::ProtoBuf.ProtoWriter.WriteString(key2, writer);
+						global::ProtoBuf.ProtoWriter.WriteString(key, writer);
 					}
 					break;
 				case null:
 					break;
 				}
-				int value2 = item2.Value;
-				// Zero is omitted. The reader starts value2 at 0, so an entry such as ("x", 0)
+				int value = item.Value;
+				// Zero is omitted. The reader starts value at 0, so an entry such as ("x", 0)
 				// still round-trips as an entry with key only.
-				if (value2 != 0)
+				if (value != 0)
 				{
 					global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, writer);
-					global::ProtoBuf.ProtoWriter.WriteInt32(value2, writer);
+					global::ProtoBuf.ProtoWriter.WriteInt32(value, writer);
 				}
-				global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		global::BoardSerialization.GameRecord boardState = obj.boardState;
@@ -93,9 +93,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.String, writer);
 			// The instance is passed, unlike map entries which pass null, so the writer can track
 			// this object while it is nested.
-			global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoWriter.StartSubItem(boardState, writer);
+			global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(boardState, writer);
 			global::SaveFileSerializer.Write(boardState, writer);
-			global::ProtoBuf.ProtoWriter.EndSubItem(token3, writer);
+			global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 		}
 		// Re-emits unknown fields captured during Read, so a save written by a build with more
 		// fields keeps them through a load/save cycle. This applies only to the top level; nested
@@ -135,10 +135,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					string key = "";
 					string value = "";
 					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					int fieldNumber2;
-					while ((fieldNumber2 = reader.ReadFieldHeader()) > 0)
+					int entryFieldNumber;
+					while ((entryFieldNumber = reader.ReadFieldHeader()) > 0)
 					{
-						switch (fieldNumber2)
+						switch (entryFieldNumber)
 						{
 						default:
 							reader.SkipField();
@@ -173,27 +173,27 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				}
 				do
 				{
-					string key2 = "";
-					int value2 = 0;
-					global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-					int fieldNumber3;
-					while ((fieldNumber3 = reader.ReadFieldHeader()) > 0)
+					string key = "";
+					int value = 0;
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					int entryFieldNumber;
+					while ((entryFieldNumber = reader.ReadFieldHeader()) > 0)
 					{
-						switch (fieldNumber3)
+						switch (entryFieldNumber)
 						{
 						default:
 							reader.SkipField();
 							break;
 						case 1:
-							key2 = reader.ReadString();
+							key = reader.ReadString();
 							break;
 						case 2:
-							value2 = reader.ReadInt32();
+							value = reader.ReadInt32();
 							break;
 						}
 					}
-					global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
-					intValues[key2] = value2;
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
+					intValues[key] = value;
 				}
 				while (reader.TryReadFieldHeader(2));
 				continue;
@@ -204,11 +204,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(saveFile3, reader);
 					obj = saveFile3;
 				}
-				global::BoardSerialization.GameRecord boardState = obj.boardState;
 				global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 				// Existing boardState is handed in, so incoming fields merge into it rather than
 				// replacing it. The result is assigned back in case a new record was created.
-				global::BoardSerialization.GameRecord gameRecord = global::SaveFileSerializer.Read(boardState, reader);
+				global::BoardSerialization.GameRecord gameRecord = global::SaveFileSerializer.Read(obj.boardState, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(token3, reader);
 				if (gameRecord != null)
 				{
@@ -279,9 +278,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		if (m_CurrentState != null)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.String, writer);
-			global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(m_CurrentState, writer);
+			global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(m_CurrentState, writer);
 			global::SaveFileSerializer.Write(m_CurrentState, writer);
-			global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+			global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 		}
 		// Each event is its own field-6 sub-message, so list order is the order on the wire and is
 		// kept on read. Events and extra parameters are separate repeated fields; their pairing is
@@ -292,20 +291,20 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			foreach (global::BoardSerialization.EventDef item in m_Events)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
 				global::SaveFileSerializer.Write(item, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token3, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters> m_EventExtraParameters = obj.m_EventExtraParameters;
 		if (m_EventExtraParameters != null)
 		{
-			foreach (global::BoardSerialization.EventExtraParameters item2 in m_EventExtraParameters)
+			foreach (global::BoardSerialization.EventExtraParameters item in m_EventExtraParameters)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token4 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				global::SaveFileSerializer.Write(item2, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token4, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::SaveFileSerializer.Write(item, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 	}
@@ -329,8 +328,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord, reader);
 					obj = gameRecord;
 				}
-				int m_GameMode = reader.ReadInt32();
-				obj.m_GameMode = m_GameMode;
+				obj.m_GameMode = reader.ReadInt32();
 				continue;
 			}
 			case 2:
@@ -341,8 +339,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord2, reader);
 					obj = gameRecord2;
 				}
-				int m_SerializationVersion = reader.ReadInt32();
-				obj.m_SerializationVersion = m_SerializationVersion;
+				obj.m_SerializationVersion = reader.ReadInt32();
 				continue;
 			}
 			case 3:
@@ -368,11 +365,10 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord4, reader);
 					obj = gameRecord4;
 				}
-				global::BoardSerialization.BoardState m_StartingState = obj.m_StartingState;
 				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 				// Passes the existing starting state so the read merges into it, as for the
 				// current state below.
-				global::BoardSerialization.BoardState boardState = global::SaveFileSerializer.Read(m_StartingState, reader);
+				global::BoardSerialization.BoardState boardState = global::SaveFileSerializer.Read(obj.m_StartingState, reader);
 				global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 				if (boardState != null)
 				{
@@ -388,10 +384,9 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(gameRecord5, reader);
 					obj = gameRecord5;
 				}
-				global::BoardSerialization.BoardState m_CurrentState = obj.m_CurrentState;
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-				global::BoardSerialization.BoardState boardState2 = global::SaveFileSerializer.Read(m_CurrentState, reader);
-				global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+				global::BoardSerialization.BoardState boardState2 = global::SaveFileSerializer.Read(obj.m_CurrentState, reader);
+				global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
 				if (boardState2 != null)
 				{
 					obj.m_CurrentState = boardState2;
@@ -415,18 +410,17 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				// The field number is captured so the inner loop keeps consuming back-to-back
 				// entries of this same repeated field. Entries that arrive later, split by other
 				// fields, re-enter this case and append to the same list.
-				int fieldNumber2 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.EventDef> list2 = m_Events;
-					global::ProtoBuf.SubItemToken token3 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Events are appended in wire order; nothing removes earlier entries, so
 					// reading into a populated record extends it.
 					global::BoardSerialization.EventDef eventDef = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventDef), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token3, reader);
-					list2.Add(eventDef);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
+					m_Events.Add(eventDef);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber2));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// If the list already existed, entries were appended in place and nothing needs
 				// assigning. Only a list created here is stored back, so a caller-supplied list
 				// keeps its identity across a merge.
@@ -451,16 +445,15 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_EventExtraParameters = new global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters>();
 				}
-				int fieldNumber3 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.EventExtraParameters> list4 = m_EventExtraParameters;
-					global::ProtoBuf.SubItemToken token4 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.EventExtraParameters eventExtraParameters = global::SaveFileSerializer.Read(default(global::BoardSerialization.EventExtraParameters), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token4, reader);
-					list4.Add(eventExtraParameters);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
+					m_EventExtraParameters.Add(eventExtraParameters);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber3));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as for events: only a list created here is assigned back; an existing
 				// list was extended in place.
 				list3 = ((list3 == m_EventExtraParameters) ? null : m_EventExtraParameters);
@@ -512,12 +505,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem> m_Inventory = obj.m_Inventory;
 		if (m_Inventory != null)
 		{
-			foreach (global::BoardSerialization.InventoryItem item2 in m_Inventory)
+			foreach (global::BoardSerialization.InventoryItem item in m_Inventory)
 			{
 				global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.String, writer);
-				global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
-				global::SaveFileSerializer.Write(item2, writer);
-				global::ProtoBuf.ProtoWriter.EndSubItem(token2, writer);
+				global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoWriter.StartSubItem(null, writer);
+				global::SaveFileSerializer.Write(item, writer);
+				global::ProtoBuf.ProtoWriter.EndSubItem(token, writer);
 			}
 		}
 		int m_Score = obj.m_Score;
@@ -596,18 +589,17 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_PieceInfo = new global::System.Collections.Generic.List<global::BoardSerialization.PlacedPieceInfo>();
 				}
-				int fieldNumber2 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.PlacedPieceInfo> list2 = m_PieceInfo;
 					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					// Every list element starts from the default, not from any existing element,
 					// so duplicates append rather than merge.
 					global::BoardSerialization.PlacedPieceInfo placedPieceInfo = global::SaveFileSerializer.Read(default(global::BoardSerialization.PlacedPieceInfo), reader);
 					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
-					list2.Add(placedPieceInfo);
+					m_PieceInfo.Add(placedPieceInfo);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber2));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as the event lists: only a list created here is assigned back; an
 				// existing list was extended in place.
 				list = ((list == m_PieceInfo) ? null : m_PieceInfo);
@@ -631,16 +623,15 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 				{
 					m_Inventory = new global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem>();
 				}
-				int fieldNumber3 = reader.FieldNumber;
+				int listFieldNumber = reader.FieldNumber;
 				do
 				{
-					global::System.Collections.Generic.List<global::BoardSerialization.InventoryItem> list4 = m_Inventory;
-					global::ProtoBuf.SubItemToken token2 = global::ProtoBuf.ProtoReader.StartSubItem(reader);
+					global::ProtoBuf.SubItemToken token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
 					global::BoardSerialization.InventoryItem inventoryItem = global::SaveFileSerializer.Read(default(global::BoardSerialization.InventoryItem), reader);
-					global::ProtoBuf.ProtoReader.EndSubItem(token2, reader);
-					list4.Add(inventoryItem);
+					global::ProtoBuf.ProtoReader.EndSubItem(token, reader);
+					m_Inventory.Add(inventoryItem);
 				}
-				while (reader.TryReadFieldHeader(fieldNumber3));
+				while (reader.TryReadFieldHeader(listFieldNumber));
 				// Same rule as the piece list: only a list created here is assigned back; an
 				// existing list was extended in place.
 				list3 = ((list3 == m_Inventory) ? null : m_Inventory);
@@ -658,8 +649,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState3, reader);
 					obj = boardState3;
 				}
-				int m_Score = reader.ReadInt32();
-				obj.m_Score = m_Score;
+				obj.m_Score = reader.ReadInt32();
 				continue;
 			}
 			case 4:
@@ -670,8 +660,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState4, reader);
 					obj = boardState4;
 				}
-				ushort turnsTaken = reader.ReadUInt16();
-				obj.turnsTaken = turnsTaken;
+				obj.turnsTaken = reader.ReadUInt16();
 				continue;
 			}
 			case 5:
@@ -682,8 +671,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState5, reader);
 					obj = boardState5;
 				}
-				ushort turnsLeft = reader.ReadUInt16();
-				obj.turnsLeft = turnsLeft;
+				obj.turnsLeft = reader.ReadUInt16();
 				continue;
 			}
 			case 6:
@@ -694,8 +682,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState6, reader);
 					obj = boardState6;
 				}
-				float rabbitChance = reader.ReadSingle();
-				obj.rabbitChance = rabbitChance;
+				obj.rabbitChance = reader.ReadSingle();
 				continue;
 			}
 			case 7:
@@ -706,8 +693,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState7, reader);
 					obj = boardState7;
 				}
-				float armadilloChance = reader.ReadSingle();
-				obj.armadilloChance = armadilloChance;
+				obj.armadilloChance = reader.ReadSingle();
 				continue;
 			}
 			case 8:
@@ -718,8 +704,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState8, reader);
 					obj = boardState8;
 				}
-				byte currentPatternIndex = reader.ReadByte();
-				obj.currentPatternIndex = currentPatternIndex;
+				obj.currentPatternIndex = reader.ReadByte();
 				continue;
 			}
 			case 9:
@@ -730,8 +715,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState9, reader);
 					obj = boardState9;
 				}
-				byte currentPatternType = reader.ReadByte();
-				obj.currentPatternType = currentPatternType;
+				obj.currentPatternType = reader.ReadByte();
 				continue;
 			}
 			case 10:
@@ -742,8 +726,7 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 					global::ProtoBuf.ProtoReader.NoteObject(boardState10, reader);
 					obj = boardState10;
 				}
-				int currentPatternDifficulty = reader.ReadInt32();
-				obj.currentPatternDifficulty = currentPatternDifficulty;
+				obj.currentPatternDifficulty = reader.ReadInt32();
 				continue;
 			}
 			}
@@ -797,14 +780,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte mStartPosition = reader.ReadByte();
-				obj.mStartPosition = mStartPosition;
+				obj.mStartPosition = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte mEndPosition = reader.ReadByte();
-				obj.mEndPosition = mEndPosition;
+				obj.mEndPosition = reader.ReadByte();
 				continue;
 			}
 			}
@@ -815,11 +796,11 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 
 	private static void Write(global::BoardSerialization.EventExtraParameters obj, global::ProtoBuf.ProtoWriter writer)
 	{
-		byte mParm = obj.mParm1;
-		if (mParm != 0)
+		byte mParm1 = obj.mParm1;
+		if (mParm1 != 0)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, writer);
-			global::ProtoBuf.ProtoWriter.WriteByte(mParm, writer);
+			global::ProtoBuf.ProtoWriter.WriteByte(mParm1, writer);
 		}
 		byte mParm2 = obj.mParm2;
 		if (mParm2 != 0)
@@ -841,14 +822,12 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte mParm = reader.ReadByte();
-				obj.mParm1 = mParm;
+				obj.mParm1 = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte mParm2 = reader.ReadByte();
-				obj.mParm2 = mParm2;
+				obj.mParm2 = reader.ReadByte();
 				continue;
 			}
 			}
@@ -873,11 +852,11 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 		}
 		// Two independent 32-bit words written as unsigned varints. Values at or above 2^28 take
 		// five bytes.
-		uint m_State = obj.m_State1;
-		if (m_State != 0)
+		uint m_State1 = obj.m_State1;
+		if (m_State1 != 0)
 		{
 			global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, writer);
-			global::ProtoBuf.ProtoWriter.WriteUInt32(m_State, writer);
+			global::ProtoBuf.ProtoWriter.WriteUInt32(m_State1, writer);
 		}
 		uint m_State2 = obj.m_State2;
 		if (m_State2 != 0)
@@ -900,26 +879,22 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte m_PieceType = reader.ReadByte();
-				obj.m_PieceType = m_PieceType;
+				obj.m_PieceType = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte m_GridIndex = reader.ReadByte();
-				obj.m_GridIndex = m_GridIndex;
+				obj.m_GridIndex = reader.ReadByte();
 				continue;
 			}
 			case 3:
 			{
-				uint m_State = reader.ReadUInt32();
-				obj.m_State1 = m_State;
+				obj.m_State1 = reader.ReadUInt32();
 				continue;
 			}
 			case 4:
 			{
-				uint m_State2 = reader.ReadUInt32();
-				obj.m_State2 = m_State2;
+				obj.m_State2 = reader.ReadUInt32();
 				continue;
 			}
 			}
@@ -962,20 +937,17 @@ public sealed class SaveFileSerializer : global::ProtoBuf.Meta.TypeModel
 			{
 			case 1:
 			{
-				byte m_PieceType = reader.ReadByte();
-				obj.m_PieceType = m_PieceType;
+				obj.m_PieceType = reader.ReadByte();
 				continue;
 			}
 			case 2:
 			{
-				byte m_Count = reader.ReadByte();
-				obj.m_Count = m_Count;
+				obj.m_Count = reader.ReadByte();
 				continue;
 			}
 			case 3:
 			{
-				byte m_InventoryIndex = reader.ReadByte();
-				obj.m_InventoryIndex = m_InventoryIndex;
+				obj.m_InventoryIndex = reader.ReadByte();
 				continue;
 			}
 			}
